@@ -1,0 +1,45 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace SimSocketConfigurator
+{
+    /// <summary>
+    /// Maps an IP string to its position in Helper.LocalIPAddresses for a list selector, and maps a
+    /// position back to the string.
+    /// </summary>
+    class BridgeIPAddressIndexConverter : IValueConverter
+    {
+        public object Convert(object values, Type targetType, object parameter, CultureInfo culture)
+        {
+            string value = values as string;
+            // A null, empty or non-string value gives -1, which means no selection.
+            if (string.IsNullOrEmpty(value))
+            {
+                return -1;
+            }
+
+            return Helper.LocalIPAddresses.IndexOf(value);
+        }
+
+        public object ConvertBack(object value, Type targetTypes, object parameter, CultureInfo culture)
+        {
+            int index;
+            if (Int32.TryParse(value.ToString(), out index))
+            {
+                // -1 means nothing is selected. It becomes an empty string, which ValidateIp then
+                // rejects.
+                if (index == -1)
+                {
+                    return string.Empty;
+                }
+                else
+                {
+                    return Helper.LocalIPAddresses[index];
+                }
+            }
+
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Runtime.InteropServices;
+
+namespace SimSchedCS
+{
+	/// <summary>
+	/// Summary description for taskStatus.
+	/// </summary>
+
+
+	//Definition of data structures used in communication to the dll
+	// API taskStatus, see Assembly_lib Reference manual
+	[StructLayout(LayoutKind.Sequential)]
+	public struct taskStatus
+	{
+		/// <summary>
+		/// The fields are filled in place by the native side, so their order and int size must
+		/// match the native structure.
+		/// </summary>
+		int status;
+		int wcet_overrun, deadline_overrun, task_overrun;
+		int wcet, acet, wcrt, acrt;
+	};
+
+}
