@@ -16,23 +16,25 @@ namespace SimSchedCS
 		public enum policy 
 		{FPS = 1, EDF, USER};		
 
-		// Definition of the functions operating the dll-file SimSchedDLL.dll
+		// Definition of the native functions operating the dll-file SimSchedDLL.dll
 		// Its provides the communication to the UML simulator
 
 		[DllImport("SimSchedDLL", EntryPoint="InitSchedulerDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int InitSchedulerDLL(int policy, int preemptive, schedCallback s);
+		private static extern int InitSchedulerDLL(int policy, int preemptive, schedCallback s);
 		/// <summary>
 		/// Every import uses StdCall and the exact entry point name; a mismatch in name, calling
 		/// convention or parameter list surfaces as an exception caught by the wrapper below.
+		/// The imports are private, so callers must go through the wrappers, which turn load
+		/// failures into dialogs and a return value of 0.
 		/// </summary>
 		[DllImport("SimSchedDLL", EntryPoint="InitOSTaskDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int InitOSTaskDLL(OSTask s, System.IntPtr arg);
+		private static extern int InitOSTaskDLL(OSTask s, System.IntPtr arg);
 		/// <summary>
 		/// Parameter order must match the native signature exactly, since all six timing values are
 		/// plain ints and a swap would compile and marshal without any error.
 		/// </summary>
 		[DllImport("SimSchedDLL", EntryPoint="InitTaskArgDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int InitTaskArgDLL(int priority, 
+		private static extern int InitTaskArgDLL(int priority, 
 										 int wcet, 
 										 int deadline, 
 										 int offset, 
@@ -45,7 +47,7 @@ namespace SimSchedCS
 		/// pointer.
 		/// </summary>
 		[DllImport("SimSchedDLL", EntryPoint="InitTaskNoArgDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int InitTaskNoArgDLL(int priority, 
+		private static extern int InitTaskNoArgDLL(int priority, 
 										   int wcet, 
 											int deadline, 
 											int offset, 
@@ -53,21 +55,25 @@ namespace SimSchedCS
 											int period, 
 											TaskNoArg t);
 		[DllImport("SimSchedDLL", EntryPoint="RemoveTaskDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int RemoveTaskDLL(int handle);		
+		private static extern int RemoveTaskDLL(int handle);		
 		[DllImport("SimSchedDLL", EntryPoint="StartSchedulerDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int StartSchedulerDLL(int timer_ticks); 
+		private static extern int StartSchedulerDLL(int timer_ticks); 
 		[DllImport("SimSchedDLL", EntryPoint="SetTimerTickDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int SetTimerTickDLL(int milliseconds); 
+		private static extern int SetTimerTickDLL(int milliseconds); 
 		[DllImport("SimSchedDLL", EntryPoint="StopSchedulerDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int StopSchedulerDLL();
+		private static extern int StopSchedulerDLL();
+		/// <summary>
+		/// The struct is passed by reference so the native side can fill it in place, and its field
+		/// layout must match the native structure.
+		/// </summary>
 		[DllImport("SimSchedDLL", EntryPoint="GetTaskStatusDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int GetTaskStatusDLL(int handle, ref taskStatus stat);
+		private static extern int GetTaskStatusDLL(int handle, ref taskStatus stat);
 		[DllImport("SimSchedDLL", EntryPoint="ResetTaskStatusDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int ResetTaskStatusDLL(int handle);
+		private static extern int ResetTaskStatusDLL(int handle);
 		[DllImport("SimSchedDLL", EntryPoint="DelayDLL", CallingConvention=CallingConvention.StdCall)]
-		static extern int DelayDLL(int milliseconds);
+		private static extern int DelayDLL(int milliseconds);
         [DllImport("SimSchedDLL", EntryPoint="RemoveAllTasksDLL", CallingConvention=CallingConvention.StdCall)]
-        static extern int RemoveAllTasksDLL();
+        private static extern int RemoveAllTasksDLL();
 
 
         /// <summary>

@@ -15,6 +15,9 @@ namespace Briberix.CaldaRex
         UndefinedMemType,
         Eeprom,
         Flash,
+        ROM8,
+        RAM8,
+        EEPROM8,
     }
 
     public class SimMemory

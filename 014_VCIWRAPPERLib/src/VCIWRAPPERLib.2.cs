@@ -290,4 +290,24 @@ namespace VCIWRAPPERLib
         [In] int error_code,
         [In] int ext_error_code,
         [In, MarshalAs(UnmanagedType.BStr)] string bs_exception);
+
+    // Interface of the board enumerator class, as a type library import names it.
+    [ComImport, Guid("57260D63-C0F1-11D7-868D-00E07DA28BEA"), CoClass(typeof(BoardCollectionClass))]
+    public interface BoardCollection : IBoardEnum
+    {
+    }
+
+    // Interface of the wrapper class, as a type library import names it.
+    [ComImport, Guid("8D5FF46C-42A5-11D4-B97E-E46F9806A06B"), CoClass(typeof(CVCIWrapClass))]
+    public interface CVCIWrap : IVCIWrap, _IVCIWrapEvents_Event
+    {
+    }
+
+    // Events of _IVCIWrapEvents as .NET events; the provider connects them to the COM source.
+    [ComEventInterface(typeof(_IVCIWrapEvents), typeof(_IVCIWrapEvents_EventProvider)), ComVisible(false), TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface _IVCIWrapEvents_Event
+    {
+        event _IVCIWrapEvents_OnVCIRxEventEventHandler OnVCIRxEvent;
+        event _IVCIWrapEvents_OnExceptionEventHandler OnException;
+    }
 }

@@ -158,6 +158,8 @@ namespace VCIWRAPPERLib
         public virtual extern int VCI_SelectHardware(out int board_no, out int board_type, [MarshalAs(UnmanagedType.BStr)] out string brd_name, [MarshalAs(UnmanagedType.BStr)] out string Manufacturer, [MarshalAs(UnmanagedType.BStr)] out string brd_info, [MarshalAs(UnmanagedType.BStr)] out string CardAddString);
         [DispId(0x1f), MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern int VCI2_PrepareBoard([In] int board_type, [In] int board_index, [MarshalAs(UnmanagedType.BStr), In] string addinfo);
+        public virtual extern event _IVCIWrapEvents_OnVCIRxEventEventHandler OnVCIRxEvent;
+        public virtual extern event _IVCIWrapEvents_OnExceptionEventHandler OnException;
     }
 
     /// <summary>

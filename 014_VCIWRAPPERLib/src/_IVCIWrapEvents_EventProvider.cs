@@ -59,9 +59,44 @@ namespace VCIWRAPPERLib
             }
         }
 
+        event _IVCIWrapEvents_OnVCIRxEventEventHandler _IVCIWrapEvents_Event.OnVCIRxEvent
+        {
+            add { this.add_OnVCIRxEvent(value); }
+            remove { this.remove_OnVCIRxEvent(value); }
+        }
+
+        event _IVCIWrapEvents_OnExceptionEventHandler _IVCIWrapEvents_Event.OnException
+        {
+            add { this.add_OnException(value); }
+            remove { this.remove_OnException(value); }
+        }
+
+        ~_IVCIWrapEvents_EventProvider()
+        {
+            this.Cleanup();
+        }
+
+        // Unadvises every sink still connected and releases the connection point.
+        private void Cleanup()
+        {
+            lock (this)
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (_IVCIWrapEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                    {
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+        }
+
         public void Dispose()
         {
-            this.Finalize();
+            this.Cleanup();
             GC.SuppressFinalize(this);
         }
 

@@ -1,0 +1,19 @@
+using System;
+
+namespace Examples
+{
+    // Runs one example by name: mono examples/bin/Debug/net48/Examples.exe <name>
+    internal static class Program
+    {
+        private static int Main(string[] args)
+        {
+            string name = args.Length > 0 ? args[0] : "";
+            switch (name)
+            {
+                default:
+                    Console.WriteLine("usage: Examples <example>");
+                    return 1;
+            }
+        }
+    }
+}
