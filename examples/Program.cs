@@ -10,6 +10,7 @@ namespace Examples
             string name = args.Length > 0 ? args[0] : "";
             switch (name)
             {
+                case "ioports": IoPortsExample.Run(args.Length > 1 ? int.Parse(args[1]) : 0); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;

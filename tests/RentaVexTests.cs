@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.IO;
+using RentaVex;
+using Xunit;
+
+namespace Tests
+{
+    public class RentaVexTests
+    {
+        [Fact]
+        public void SimIoWritesAndReadsPorts()
+        {
+            SimIo simIo = new SimIo();
+            int a = simIo.IoConnect("tests.rentavex.a");
+            int b = simIo.IoConnect("tests.rentavex.b");
+            simIo.IoWrite(a, 123456);
+            simIo.IoWrite(b, -7);
+            Assert.Equal(123456, System.BitConverter.ToInt32(simIo.IoRead(a), 0));
+            Assert.Equal(-7, System.BitConverter.ToInt32(simIo.IoRead(b), 0));
+
+            // Another SimIo, as another program would, sees the same port.
+            SimIo other = new SimIo();
+            Assert.Equal(123456, System.BitConverter.ToInt32(other.IoRead(other.IoConnect("tests.rentavex.a")), 0));
+        }
+
+        [Fact]
+        public void IoLogInclWritesSelectedPortsToFile()
+        {
+            SimIo simIo = new SimIo();
+            simIo.IoWrite(simIo.IoConnect("tests.log.one"), 11);
+            simIo.IoWrite(simIo.IoConnect("tests.log.two"), 22);
+            simIo.IoWrite(simIo.IoConnect("tests.logsel"), 33);
+            simIo.IoWrite(simIo.IoConnect("tests.lognot"), 44);
+            string path = Path.Combine(Path.GetTempPath(), "tests-iolog.txt");
+
+            simIo.IoLogIncl(path, "tests.log.", new List<string> { "tests.logsel" });
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Equal(3, lines.Length);
+            Assert.Contains(" Name: " + "tests.log.one".PadRight(35) + "Value: 11", lines);
+            Assert.Contains(" Name: " + "tests.log.two".PadRight(35) + "Value: 22", lines);
+            Assert.Contains(" Name: " + "tests.logsel".PadRight(35) + "Value: 33", lines);
+        }
+    }
+}
