@@ -405,8 +405,7 @@ namespace SimLinCS
 
     /// <summary>
     /// Eight separate byte fields give a fixed 8-byte sequential layout with no array marshalling.
-    /// The fields are private, so a value's content is only set through the native calls that take
-    /// it by reference.
+    /// The fields are public, so callers put a payload in and read one out.
     /// </summary>
     public struct SIM_LINData
     {
@@ -414,14 +413,14 @@ namespace SimLinCS
         /// The declaration order is the memory order. Reordering or adding fields changes what the
         /// native side reads.
         /// </summary>
-        private byte data0;
-        private byte data1;
-        private byte data2;
-        private byte data3;
-        private byte data4;
-        private byte data5;
-        private byte data6;
-        private byte data7;
+        public byte data0;
+        public byte data1;
+        public byte data2;
+        public byte data3;
+        public byte data4;
+        public byte data5;
+        public byte data6;
+        public byte data7;
     };
 
     /// <summary>
@@ -431,24 +430,23 @@ namespace SimLinCS
     /// </summary>
     public struct SIM_LINScheduleEntryStruct
     { 
-        private byte id;
+        public byte id;
 
-        private int delay;
+        public int delay;
     };
 
     /// <summary>
     /// The marshalled layout is one entry (8 bytes) followed by the count at offset 8, 12 bytes in
-    /// total. Both fields are private, so the struct can only be passed as its default value from
-    /// managed code.
+    /// total.
     /// </summary>
     public struct SIM_LINSchedule
     { 
-        private SIM_LINScheduleEntryStruct entries;
+        public SIM_LINScheduleEntryStruct entries;
 
         /// <summary>
         /// Stays after entries; moving it changes its offset seen by the native side.
         /// </summary>
-        private int cEntries;
+        public int cEntries;
     };
 
     #endregion

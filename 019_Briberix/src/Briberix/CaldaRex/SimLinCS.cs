@@ -25,14 +25,14 @@ namespace Briberix.CaldaRex
 	/// </summary>
 	public struct SIM_LINData
 	{
-		private byte data0;
-		private byte data1;
-		private byte data2;
-		private byte data3;
-		private byte data4;
-		private byte data5;
-		private byte data6;
-		private byte data7;
+		public byte data0;
+		public byte data1;
+		public byte data2;
+		public byte data3;
+		public byte data4;
+		public byte data5;
+		public byte data6;
+		public byte data7;
 	};
 
 	/// <summary>
@@ -53,8 +53,8 @@ namespace Briberix.CaldaRex
 	/// </summary>
 	public struct SIM_LINScheduleEntryStruct
 	{
-		private byte id;
-		private int delay;
+		public byte id;
+		public int delay;
 	};
 
 	/// <summary>
@@ -63,8 +63,8 @@ namespace Briberix.CaldaRex
 	/// </summary>
 	public struct SIM_LINSchedule
 	{
-		private  SIM_LINScheduleEntryStruct entries;
-		private int cEntries;
+		public  SIM_LINScheduleEntryStruct entries;
+		public int cEntries;
 	};
 
 	public class SimLin
