@@ -10,6 +10,9 @@ namespace Examples
             string name = args.Length > 0 ? args[0] : "";
             switch (name)
             {
+                case "serial": SerialExample.Run(); return 0;
+                case "rs485": RS485Example.Run(); return 0;
+                case "lin": LinExample.Run(); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;
