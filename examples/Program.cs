@@ -11,6 +11,9 @@ namespace Examples
             switch (name)
             {
                 case "ioports": IoPortsExample.Run(args.Length > 1 ? int.Parse(args[1]) : 0); return 0;
+                case "serial": SerialExample.Run(); return 0;
+                case "rs485": RS485Example.Run(); return 0;
+                case "lin": LinExample.Run(); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;
