@@ -548,7 +548,7 @@ namespace SimTecLic
         private System.Windows.Forms.TabPage tabPage4;
         private System.Windows.Forms.Button button_license_checkin;
         private System.Windows.Forms.Label label_simtec_info;
-        private System.Windows.Forms.Label statusLabel;
+        internal System.Windows.Forms.Label statusLabel;
         private System.Windows.Forms.Button button_getLicense;
         private System.Windows.Forms.TextBox textBoxLicServIP;
         private System.Windows.Forms.Label label6;
