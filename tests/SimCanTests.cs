@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Briberix.CaldaRex;
+using TCSimCan;
+using Xunit;
+
+namespace Tests
+{
+  public class SimCanTests
+  {
+    [Fact]
+    public void TestSimCanLogsItsEightFramesInHex()
+    {
+      string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+      Directory.CreateDirectory(dir);
+      string exe = Path.Combine(Path.GetDirectoryName(typeof(SimCanBus).Assembly.Location), "TestSimCan.exe");
+      var start = new ProcessStartInfo("mono", "\"" + exe + "\"")
+      {
+        WorkingDirectory = dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
+      };
+      using (Process p = Process.Start(start))
+      {
+        p.StandardInput.WriteLine("x");
+        p.StandardInput.Close();
+        string output = p.StandardOutput.ReadToEnd();
+        Assert.True(p.WaitForExit(30000));
+        Assert.Contains("Number of received CAN messages in log file: 8", output);
+        Assert.Contains("id 1 was received: True", output);
+        Assert.Contains("id 8 was received: False", output);
+      }
+      string[] log = File.ReadAllLines(Path.Combine(dir, "CanLog.txt"));
+      Directory.Delete(dir, true);
+      Assert.Equal(8, log.Length);
+      Assert.Equal(" Id: 0x000       Data: 0x0A", log[0]);
+      Assert.Equal(" Id: 0x007       Data: 0x0A 0x14 0x1E 0x28 0x32 0x3C 0x46 0x50", log[7]);
+    }
+
+    [Fact]
+    public void FramesReachTheOtherHandlesOfTheNetThroughTheSelection()
+    {
+      var bus = new SimCanBus();
+      int a = bus.CanOpen("CAN2"), b = bus.CanOpen("CAN2"), other = bus.CanOpen("USBCAN0");
+      CanMsg tx = bus.NewCanMsg, rx = bus.NewCanMsg;
+      bus.SetCanMsgData(ref tx, 2, 9);
+      foreach (uint id in new uint[] { 5, 6, 5, 6 })
+      {
+        tx.id = id;
+        Assert.NotEqual(0, bus.CanSend(a, tx, id - 2));
+      }
+      Assert.Equal(1, bus.CanReceive(b, rx, new List<int> { -1, 5 }, 1000));
+      Assert.Equal(6u, rx.id);
+      Assert.Equal(4, bus.GetCanMsgLength(rx));
+      Assert.Equal(9, bus.GetCanMsgData(rx, 2));
+      Assert.Equal(1, bus.CanReceive(b, rx, new List<int> { 1, 5 }, 1000));
+      Assert.Equal(5u, rx.id);
+      Assert.Equal(3, bus.GetCanMsgLength(rx));
+      // The last frame (id 6) fails the accepting selection; the sender and the other net get none.
+      Assert.Equal(0, bus.CanReceive(b, rx, new List<int> { 1, 5 }, 50));
+      Assert.Equal(0, bus.CanReceive(a, rx, SimCanBus.NoFilter, 50));
+      Assert.Equal(0, bus.CanReceive(other, rx, SimCanBus.NoFilter, 50));
+      bus.CanClose(a);
+      bus.CanClose(b);
+      bus.CanClose(other);
+    }
+
+    [Fact]
+    public void LogKeepsTheSelectedFramesSentBeforeItsStop()
+    {
+      var bus = new SimCanBus();
+      int h = bus.CanOpen("CAN1");
+      CanMsg m = bus.NewCanMsg;
+      bus.SetCanMsgData(ref m, 0, 300);
+      Assert.True(bus.CanStartLog("CAN1", new List<int> { -1, 2 }));
+      Assert.False(bus.CanStartLog("CAN1", SimCanBus.NoFilter));
+      for (uint id = 1; id <= 3; id++)
+      {
+        m.id = id;
+        bus.CanSend(h, m, id);
+      }
+      bus.CanStopLog();
+      Assert.Equal(2, bus.CanLogLength());
+      Assert.False(bus.CanLogIdExists(2));
+      Assert.True(bus.CanLogIdExists(3));
+      string path = Path.GetTempFileName();
+      bus.CanLogToFile(path);
+      string[] lines = File.ReadAllLines(path);
+      File.Delete(path);
+      Assert.Equal(" Id: 1          Data: 044", lines[0].TrimEnd());
+      Assert.Equal(" Id: 3          Data: 044 000 000", lines[1].TrimEnd());
+      Assert.Equal(lines[0].Length, lines[1].Length);
+
+      // Once stopped, a new log may start; an accepting selection keeps only its IDs.
+      Assert.True(bus.CanStartLog("CAN1", new List<int> { 0, 2 }));
+      for (uint id = 1; id <= 2; id++)
+      {
+        m.id = id;
+        bus.CanSend(h, m, 1);
+      }
+      bus.CanStopLog();
+      bus.CanClose(h);
+      Assert.Equal(1, bus.CanLogLength());
+      Assert.True(bus.CanLogIdExists(2));
+    }
+
+    [Fact]
+    public void StatisticsAndTimeStampFollowTheTraffic()
+    {
+      var bus = new SimCanBus();
+      int a = bus.CanOpen("CAN2"), b = bus.CanOpen("CAN2");
+      CanMsg m = bus.NewCanMsg;
+      for (uint id = 1; id <= 2; id++)
+      {
+        m.id = id;
+        bus.CanSend(a, m, 8);
+      }
+      Assert.Equal(1, bus.CanReceive(b, m, new List<int> { 1, 2 }, 1000));
+      CanStatistics sa = bus.NewCanStatistics, sb = bus.NewCanStatistics;
+      CanTimeStamp ta = bus.NewCanTimeStamp, tb = bus.NewCanTimeStamp;
+      Assert.NotEqual(0, bus.CanGetStatistics(a, sa));
+      Assert.NotEqual(0, bus.CanGetStatistics(b, sb));
+      Assert.NotEqual(0, bus.CanGetLastTimeStamp(a, ta));
+      Assert.NotEqual(0, bus.CanGetLastTimeStamp(b, tb));
+      bus.CanClose(a);
+      bus.CanClose(b);
+      Assert.Equal(new uint[] { 2, 0, 0 }, new[] { sa.sent, sa.received, sa.dropped });
+      Assert.Equal(new uint[] { 0, 1, 1 }, new[] { sb.sent, sb.received, sb.dropped });
+      // The receiver's stamp is the one of the frame it took, the last the sender sent.
+      Assert.True(ta.microseconds > 0);
+      Assert.Equal(ta.microseconds, tb.microseconds);
+    }
+  }
+}
