@@ -10,6 +10,9 @@ namespace Examples
             string name = args.Length > 0 ? args[0] : "";
             switch (name)
             {
+                case "memory": MemoryExample.Run(); return 0;
+                case "rtc": RtcExample.Run(); return 0;
+                case "interrupt": InterruptExample.Run(); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;
