@@ -14,6 +14,9 @@ namespace Examples
                 case "serial": SerialExample.Run(); return 0;
                 case "rs485": RS485Example.Run(); return 0;
                 case "lin": LinExample.Run(); return 0;
+                case "memory": MemoryExample.Run(); return 0;
+                case "rtc": RtcExample.Run(); return 0;
+                case "interrupt": InterruptExample.Run(); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;
