@@ -89,7 +89,7 @@ namespace Briberix.CaldaRex
 		private static extern int simClosesocketDLL( IntPtr s );
 	
 		[DllImport(SIM_SOCKET_DLL, EntryPoint="setRoutingDll", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
-		private static extern int setRoutingDll_DLL( [MarshalAs(UnmanagedType.AnsiBStr)]string path, int len );
+		private static extern int setRoutingDll_DLL( [MarshalAs(UnmanagedType.LPStr)]string path, int len );
 
 		[DllImport(SIM_SOCKET_DLL, EntryPoint="simRecv", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
 		private static extern int simRecvDLL( IntPtr s, IntPtr buf, int len, int flags );
@@ -409,7 +409,7 @@ namespace Briberix.CaldaRex
 		
 		public void Bind(IPEndPoint localEndPoint)
 		{
-			if(localEndPoint.Address != null || !localEndPoint.Address.Equals(m_unassignedIPAddress))
+			if(localEndPoint.Address != null && !localEndPoint.Address.Equals(m_unassignedIPAddress))
 				Bind(localEndPoint.Address, (ushort)localEndPoint.Port);
 			else
 				Bind((ushort)localEndPoint.Port);
