@@ -17,6 +17,7 @@ namespace Examples
                 case "memory": MemoryExample.Run(); return 0;
                 case "rtc": RtcExample.Run(); return 0;
                 case "interrupt": InterruptExample.Run(); return 0;
+                case "simsocket": SimSocketExample.Run(); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;
