@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Resources;
 using System.Threading;
-using DrasaBex.CaldaRex;
+using Briberix.CaldaRex;
 
 namespace SimIo2EthServer {
     public partial class SimIo2EthServerForm : Form {

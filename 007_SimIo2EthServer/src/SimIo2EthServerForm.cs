@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Resources;
 using System.Threading;
 using Microsoft.Win32;
-using DrasaBex.CaldaRex;
+using Briberix.CaldaRex;
 
 namespace SimIo2EthServer {
     public partial class SimIo2EthServerForm : Form {
