@@ -169,21 +169,24 @@ namespace SimCanConfigurator
                         int profile = -99;
                         // TryParse writes 0 on failure, so a non-numeric argument reads
                         // SimCan0.xml. For example, -profile 3 reads SimCan3.xml from the working
-                        // directory and writes simcan.xml to the system directory.
+                        // directory and writes SimCan.xml to the system directory.
                         int.TryParse(commands[1], out profile);
                         Console.WriteLine(profile);
                         string profileFile = "SimCan" + profile + ".xml";
+                        // The profile replaces the default file's nets, so it is read into an empty set.
+                        SimCanDataSet = new DataSet1();
                         ReadDataSetXml(profileFile);
                         DataTable table = SimCanDataSet.Tables["CAN"];
                         m_numOfConfigs = table.Rows.Count;
                         populateSettings(1, 0);
                         string systemDirectory = GetSystemDirectory();
-                        SimCanDataSet.WriteXml(string.Format("{0}/simcan.xml", systemDirectory));
+                        SimCanDataSet.WriteXml(string.Format("{0}/SimCan.xml", systemDirectory));
                         break;
                     }
                 case "-auto":
                     // This goes through the same Yes/No confirmation box as the button.
                     AutoConfigButton_Click(this, null);
+                    SimCanDataSet.WriteXml(m_currentFileName);
                     break;
                 default:
                     {
