@@ -12,7 +12,7 @@ namespace SimSchedCS
 	///<para>Callback function to assembly_Scheduler</para>
 	///<para>This delegate ist used to register the scheduler_Parallel callback from DLL</para>
 	///</summary>
-	public delegate int schedCallback(Task[] tasks); 	
+	public delegate int schedCallback([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, SizeConst = 32)] Task[] tasks); 	
 	
 	///<summary> 
 	///<para>Callback function to assembly_OSTask without argument</para>

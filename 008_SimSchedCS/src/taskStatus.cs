@@ -16,9 +16,9 @@ namespace SimSchedCS
 		/// The fields are filled in place by the native side, so their order and int size must
 		/// match the native structure.
 		/// </summary>
-		int status;
-		int wcet_overrun, deadline_overrun, task_overrun;
-		int wcet, acet, wcrt, acrt;
+		public int status;
+		public int wcet_overrun, deadline_overrun, task_overrun;
+		public int wcet, acet, wcrt, acrt;
 	};
 
 }
