@@ -14,6 +14,8 @@ namespace Examples
                 case "serial": SerialExample.Run(); return 0;
                 case "rs485": RS485Example.Run(); return 0;
                 case "lin": LinExample.Run(); return 0;
+                case "scheduler": SchedExample.Run(); return 0;
+                case "timesync": TimeSyncExample.Run(); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;
