@@ -18,6 +18,8 @@ namespace Examples
                 case "rtc": RtcExample.Run(); return 0;
                 case "interrupt": InterruptExample.Run(); return 0;
                 case "simsocket": SimSocketExample.Run(); return 0;
+                case "scheduler": SchedExample.Run(); return 0;
+                case "timesync": TimeSyncExample.Run(); return 0;
                 default:
                     Console.WriteLine("usage: Examples <example>");
                     return 1;
