@@ -9,7 +9,7 @@ namespace Iotool {
     using System.Text;
     using System.Threading;
     using System.Windows.Forms;
-    using DrasaBex.CaldaRex;
+    using Briberix.CaldaRex;
     using System.Security.Principal;
 
     public class MainForm : Form {
@@ -693,6 +693,8 @@ namespace Iotool {
 
                 ds.ReadXml(m_initFilePath);
                 DataRow dr = ds.Tables[0].Rows[0];
+                // Mono centres a CenterScreen form after Load; the stored position must stay.
+                StartPosition = FormStartPosition.Manual;
                 Location = new System.Drawing.Point(int.Parse(dr["Left"].ToString()), int.Parse(dr["Top"].ToString()));
                 Size = new System.Drawing.Size(int.Parse(dr["Width"].ToString()), int.Parse(dr["Height"].ToString()));
                 m_maxEntries = int.Parse(dr["MaxEntries"].ToString());
@@ -716,8 +718,9 @@ namespace Iotool {
                     traceTargetAllToolStripMenuItem.Checked = true;
                     break;
                 }
-                // Setting Text raises TextChanged, which keeps m_tmpMaxEntries in step.
-                maxEntriesComboBox1.Text = m_maxEntries.ToString();
+                // Setting Text raises TextChanged, which keeps m_tmpMaxEntries in step. Set on the
+                // combo box itself: under Mono the item's Text raises it first with the old, empty text.
+                maxEntriesComboBox1.ComboBox.Text = m_maxEntries.ToString();
 
                 // If the window is not visible on any screen, then move the window to the origin
                 if (!IsOnScreen(new Rectangle(Location, Size))) { 
