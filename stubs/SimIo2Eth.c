@@ -19,6 +19,8 @@ typedef void (*LogCallback)(const char *text);
 static LogCallback log_callback;
 static int listener = -1;
 static int clients[MAX_CLIENTS];
+/* Each client's address, taken at accept: a peer that has reset has none to ask for later. */
+static char names[MAX_CLIENTS][64];
 static int client_count;
 
 static void log_text(const char *text)
@@ -91,17 +93,18 @@ void SimIo2EthDLLExecute(void)
         ssize_t got;
         if (!(fds[i + 1].revents & (POLLIN | POLLHUP | POLLERR)))
             continue;
-        peer_name(clients[i], name, sizeof name);
         got = recv(clients[i], buf, sizeof buf - 1, 0);
         if (got <= 0) {
+            snprintf(line, sizeof line, "Client %s disconnected", names[i]);
             close(clients[i]);
-            clients[i] = clients[--client_count];
-            snprintf(line, sizeof line, "Client %s disconnected", name);
+            client_count--;
+            clients[i] = clients[client_count];
+            memcpy(names[i], names[client_count], sizeof names[i]);
         } else {
             while (got > 0 && (buf[got - 1] == '\n' || buf[got - 1] == '\r'))
                 got--;
             buf[got] = 0;
-            snprintf(line, sizeof line, "Received from %s: %s", name, buf);
+            snprintf(line, sizeof line, "Received from %s: %s", names[i], buf);
         }
         log_text(line);
     }
@@ -115,6 +118,7 @@ void SimIo2EthDLLExecute(void)
             close(fd);
             snprintf(line, sizeof line, "Client %s refused: too many clients", name);
         } else {
+            memcpy(names[client_count], name, sizeof name);
             clients[client_count++] = fd;
             snprintf(line, sizeof line, "Client %s connected", name);
         }

@@ -268,6 +268,9 @@ int32_t StopSchedulerDLL(void)
     pthread_mutex_lock(&lock);
     running = 0;
     pthread_mutex_unlock(&lock);
+    /* A task stopping the scheduler runs on the tick thread: the next start joins it. */
+    if (pthread_equal(pthread_self(), thread))
+        return 1;
     pthread_join(thread, NULL);
     thread_live = 0;
     return 1;

@@ -50,6 +50,8 @@ static void unlink_uart(int u)
     if (u >= 0 && uarts[u].peer >= 0) {
         uarts[uarts[u].peer].peer = -1;
         uarts[u].peer = -1;
+        /* A writer waiting for room on the line may now send. */
+        pthread_cond_broadcast(&changed);
     }
 }
 
@@ -143,7 +145,6 @@ void SimSerialDLLPortConnect(int32_t module1, int32_t port1, int32_t module2, in
         unlink_uart(b);
         uarts[a].peer = b;
         uarts[b].peer = a;
-        pthread_cond_broadcast(&changed);
     }
     pthread_mutex_unlock(&lock);
 }

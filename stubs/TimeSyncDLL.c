@@ -57,13 +57,14 @@ static void advance(void)
     if (paused || !min_target(&target) || target <= sim_ns)
         return;
     next = full_speed ? target : sim_ns + (uint64_t)(elapsed * (double)speed);
+    sim_ns = next;
+    /* Waiters sleep until the smallest target is due, so only reaching it wakes them. */
     if (next >= target) {
-        next = target;
+        sim_ns = target;
         if (stepping)
             paused = 1, stepping = 0;
+        pthread_cond_broadcast(&moved);
     }
-    sim_ns = next;
-    pthread_cond_broadcast(&moved);
 }
 
 static Unit *unit(void *h)
