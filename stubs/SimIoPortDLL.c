@@ -110,12 +110,20 @@ static Port *port_at(int h)
     return NULL;
 }
 
+/* The index of the port of that name, or -1. Called with the lock held. */
+static int find(Table *t, const char *name)
+{
+    for (int i = 0; name && i < t->count; i++)
+        if (strncmp(t->port[i].info.name, name, MAX_NAME - 1) == 0) return i;
+    return -1;
+}
+
 static Port *port_named(const char *name)
 {
     Table *t = lock();
     if (!t) return NULL;
-    for (int i = 0; name && i < t->count; i++)
-        if (strncmp(t->port[i].info.name, name, MAX_NAME - 1) == 0) return &t->port[i];
+    int i = find(t, name);
+    if (i >= 0) return &t->port[i];
     unlock();
     return NULL;
 }
@@ -126,9 +134,7 @@ static int connect_port(const char *name, int size, char ack, int setAck)
 {
     Table *t = lock();
     if (!t) return -1;
-    int h = -1;
-    for (int i = 0; name && i < t->count; i++)
-        if (strncmp(t->port[i].info.name, name, MAX_NAME - 1) == 0) h = i;
+    int h = find(t, name);
     if (h < 0 && name && *name && size > 0 && size <= MAX_SIZE && t->count < MAX_PORTS) {
         h = t->count++;
         memset(&t->port[h], 0, sizeof(Port));

@@ -30,6 +30,8 @@ typedef struct {
 } Clock;
 
 static Clock clocks[MAX_CLOCKS];
+/* 00-01-01 00:00:00, where a new or reset clock starts. */
+static const SYSTEMTIME zero = { 0, 1, 0, 1, 0, 0, 0, 0 };
 static unsigned granularity = 10;
 static int ticking;
 static pthread_t ticker;
@@ -138,7 +140,6 @@ int64_t RtcConnectDLL(const char *name)
             slot = i;
     }
     if (slot >= 0) {
-        SYSTEMTIME zero = { 0, 1, 0, 1, 0, 0, 0, 0 };
         Clock *c = &clocks[slot];
         memset(c, 0, sizeof *c);
         c->used = 1;
@@ -186,7 +187,7 @@ int32_t RtcGetTimeDLL(int32_t hRtc, SYSTEMTIME *time)
 /* RESET_ALL sets 00-01-01 00:00:00, SET_TIME takes the time of day, SET_DATE the date, SET_TIME_DATE both. */
 int32_t RtcSetTimeDLL(int32_t hRtc, const SYSTEMTIME *time, int32_t type)
 {
-    SYSTEMTIME t, zero = { 0, 1, 0, 1, 0, 0, 0, 0 };
+    SYSTEMTIME t;
     Clock *c;
     pthread_mutex_lock(&lock);
     c = type >= RESET_ALL && type <= SET_TIME_DATE ? clock_of(hRtc) : NULL;

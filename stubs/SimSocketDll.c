@@ -457,23 +457,34 @@ int32_t simGetOwnIP(uint32_t *addr)
     return 0;
 }
 
+/* The entry of that name (case ignored) on that net, or -1. Called with the lock held. */
+static int find_name(uint8_t net, const char *name)
+{
+    int i;
+    for (i = 0; i < MAX_NAMES; i++)
+        if (names[i].used && names[i].net == net && !strcasecmp(names[i].name, name))
+            return i;
+    return -1;
+}
+
 int32_t simDHCPAddTableEntryEx(uint8_t net, const char *name, uint32_t addr)
 {
-    int i, slot = -1;
+    int i;
     if (!name || !*name || strlen(name) >= NAME_SIZE)
         return refuse(ERROR_INVALID_PARAMETER);
     pthread_mutex_lock(&lock);
-    for (i = 0; i < MAX_NAMES && !(names[i].used && names[i].net == net && !strcasecmp(names[i].name, name)); i++)
-        if (!names[i].used && slot < 0)
-            slot = i;
+    if ((i = find_name(net, name)) < 0) {
+        for (i = 0; i < MAX_NAMES && names[i].used; i++)
+            ;
+        if (i < MAX_NAMES) {
+            names[i] = (Entry){ 1, net, "", addr };
+            strcpy(names[i].name, name);
+        }
+    }
     if (i < MAX_NAMES)
         names[i].addr = addr;
-    else if (slot >= 0) {
-        names[slot] = (Entry){ 1, net, "", addr };
-        strcpy(names[slot].name, name);
-    }
     pthread_mutex_unlock(&lock);
-    return i < MAX_NAMES || slot >= 0 ? 1 : refuse(WSAENOBUFS);
+    return i < MAX_NAMES ? 1 : refuse(WSAENOBUFS);
 }
 
 int32_t simDHCPAddTableEntry(const char *name, uint32_t addr)
@@ -493,18 +504,17 @@ int32_t simDHCPClearTable(void)
 void *simGethostbynameEx(uint8_t net, const char *name)
 {
     uint32_t addr;
-    int i = 0;
+    int i;
     if (!name || strlen(name) >= NAME_SIZE) {
         errno = ERROR_INVALID_PARAMETER;
         return NULL;
     }
     if (inet_pton(AF_INET, name, &addr) != 1) {
         pthread_mutex_lock(&lock);
-        while (i < MAX_NAMES && !(names[i].used && names[i].net == net && !strcasecmp(names[i].name, name)))
-            i++;
-        addr = i < MAX_NAMES ? names[i].addr : 0;
+        i = find_name(net, name);
+        addr = i >= 0 ? names[i].addr : 0;
         pthread_mutex_unlock(&lock);
-        if (i == MAX_NAMES) {
+        if (i < 0) {
             errno = WSAHOST_NOT_FOUND;
             return NULL;
         }
