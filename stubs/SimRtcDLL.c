@@ -212,6 +212,16 @@ int32_t RtcSetTimeDLL(int32_t hRtc, const SYSTEMTIME *time, int32_t type)
     return c != NULL;
 }
 
+/* Runs the timer for its length from now, and the tick thread if it has ended. Called with the lock held. */
+static void start(Clock *c)
+{
+    c->deadline = run(c) + c->period;
+    c->running = 1;
+    c->expired = 0;
+    if (!ticking && (ticking = pthread_create(&ticker, NULL, tick, NULL) == 0))
+        pthread_detach(ticker);
+}
+
 /* Starts (or restarts) the clock's timer; ms is rounded up to the granularity and given back. */
 int32_t RtcStartTimerDLL(int32_t hRtc, uint32_t *ms, TimeOut p, void *arg)
 {
@@ -222,11 +232,8 @@ int32_t RtcStartTimerDLL(int32_t hRtc, uint32_t *ms, TimeOut p, void *arg)
         c->period = *ms;
         c->fn = p;
         c->arg = arg;
-        c->deadline = run(c) + c->period;
-        c->started = c->running = 1;
-        c->expired = 0;
-        if (!ticking && (ticking = pthread_create(&ticker, NULL, tick, NULL) == 0))
-            pthread_detach(ticker);
+        c->started = 1;
+        start(c);
     }
     pthread_mutex_unlock(&lock);
     return c != NULL;
@@ -251,11 +258,8 @@ int32_t RtcResetTimerDLL(int32_t hRtc)
     Clock *c;
     int ok;
     pthread_mutex_lock(&lock);
-    if ((ok = (c = clock_of(hRtc)) && c->started)) {
-        c->deadline = run(c) + c->period;
-        c->running = 1;
-        c->expired = 0;
-    }
+    if ((ok = (c = clock_of(hRtc)) && c->started))
+        start(c);
     pthread_mutex_unlock(&lock);
     return ok;
 }
