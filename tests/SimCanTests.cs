@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Briberix.CaldaRex;
 using TCSimCan;
 using Xunit;
@@ -98,9 +99,22 @@ namespace Tests
         bus.CanSend(h, m, 1);
       }
       bus.CanStopLog();
-      bus.CanClose(h);
       Assert.Equal(1, bus.CanLogLength());
       Assert.True(bus.CanLogIdExists(2));
+
+      // A stop takes what is queued but doesn't wait for a node that keeps sending every 100 ms.
+      Assert.True(bus.CanStartLog("CAN1", SimCanBus.NoFilter));
+      var done = new ManualResetEvent(false);
+      var sender = new Thread(() => { while (!done.WaitOne(100)) bus.CanSend(h, m, 1); });
+      sender.Start();
+      Thread.Sleep(300);
+      var stopper = new Thread(bus.CanStopLog);
+      stopper.Start();
+      bool stopped = stopper.Join(2500);
+      done.Set();
+      sender.Join();
+      Assert.True(stopped);
+      bus.CanClose(h);
     }
 
     [Fact]

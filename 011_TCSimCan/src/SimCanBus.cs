@@ -404,16 +404,17 @@ namespace TCSimCan
         }
       }
       // The receive times out after 1000 ms, so StopLogging can take up to about a second before
-      // this loop sees run == false and the thread ends. Frames sent before the stop are still
-      // queued, so the loop ends only once a receive after the stop finds nothing.
+      // this loop sees run == false. Frames sent before the stop are still queued: once stopped,
+      // the loop takes them without waiting and ends at the first receive that finds none.
       int received = 1;
-      while (Running() || received > 0)
+      bool running;
+      while ((running = Running()) || received > 0)
       {
         // A fresh message each pass, because the stored CanMsg must not share data with the next
         // receive.
         CanMsg msg = new CanMsg();
         // Get Can Message
-        if ((received = SimCan.CanReceive(handle, ref msg, ref msgLength, null, FrameType.StandardFrame, ref dropEncounter, 1000)) > 0)
+        if ((received = SimCan.CanReceive(handle, ref msg, ref msgLength, null, FrameType.StandardFrame, ref dropEncounter, running ? 1000u : 0)) > 0)
         {
           // Buffer all messages
           if (rejectZeroOnly)
