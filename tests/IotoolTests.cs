@@ -67,6 +67,52 @@ namespace Tests
             return BitConverter.ToInt32(data, 0);
         }
 
+        // Makes the form the active one (the grid's handlers act only then), puts the current cell
+        // on the row's check box and ticks or unticks it there, as a click does.
+        private static void Check(DataGridView grid, DataGridViewRow row, bool value)
+        {
+            Form form = grid.FindForm();
+            form.Activate();
+            Pump(() => Form.ActiveForm == form);
+            grid.CurrentCell = row.Cells[0];
+            grid.BeginEdit(false);
+            ((DataGridViewCheckBoxCell)row.Cells[0]).EditingCellFormattedValue = value;
+        }
+
+        // Runs the action while answering the file dialog it opens as a person does: the folder,
+        // then the file typed into its file name box, each followed by Open (the folder the dialog
+        // starts in may not exist here). A dialog or box still open 5 s later is answered with its
+        // first button, so that the test fails instead of hanging.
+        private static void Opening(string path, Action action)
+        {
+            Queue<string> typed = new Queue<string>(new[] { Path.GetDirectoryName(path), path });
+            int ticks = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                ComboBox name = dialog?.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (name != null && typed.Count > 0)
+                {
+                    name.Text = typed.Dequeue();
+                    dialog.BeginInvoke((MethodInvoker)dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick);
+                }
+                else if (dialog != null && ++ticks > 50)
+                    dialog.Controls.OfType<Button>().First().PerformClick();
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Dispose(); }
+        }
+
+        // Types text into the current cell and leaves the edit.
+        private static void Type(DataGridView grid, string text)
+        {
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+
         private static DataGridViewRow Row(DataGridView grid, string name) =>
             grid.Rows.Cast<DataGridViewRow>().Single(r => name.Equals(r.Cells[2].Value));
 
@@ -95,25 +141,28 @@ namespace Tests
             IOHandle h = Port("tests.iotool.override", 5);
             MainForm form = Open();
             CustomDataGridView grid = Get<CustomDataGridView>(form, "mainDataGridView");
-            ListData data = Get<ListData>(form, "m_data");
             DataGridViewRow row = Row(grid, "tests.iotool.override");
 
-            // What the grid's handlers do when column 0 is ticked and a value typed into column 1.
-            row.Cells[0].Value = true;
-            row.Cells[1].Value = "77";
-            data.ApplyOverrides(grid, row.Index, false);
+            // Tick column 0 and leave it: the current cell moves to column 1, seeded with the value.
+            Check(grid, row, true);
+            grid.CurrentCell = row.Cells[1];
+            Assert.Same(row.Cells[1], grid.CurrentCell);
+            Assert.Equal("5", row.Cells[1].Value);
+            Type(grid, "77");
             io.IoWrite(h, BitConverter.GetBytes(6), 4);
             Assert.Equal(77, Read(io.IoConnect("tests.iotool.override", 4)));
             Tick(form);
             Assert.Equal("77", row.Cells[3].Value);
 
-            row.Cells[0].Value = false;
-            data.ApplyOverrides(grid, row.Index, false);
+            Check(grid, row, false);
+            grid.EndEdit();
             Assert.Equal(6, Read(h));
+            Assert.Equal("", row.Cells[1].Value);
 
-            row.Cells[0].Value = true;
-            data.ApplyOverrides(grid, row.Index, false);
-            Assert.Equal(77, Read(h));
+            Check(grid, row, true);
+            grid.EndEdit();
+            Type(grid, "88");
+            Assert.Equal(88, Read(h));
             Get<ToolStripMenuItem>(form, "clearAllOverridesToolStripMenuItem").PerformClick();
             Assert.Equal(6, Read(h));
             Assert.False(Convert.ToBoolean(row.Cells[0].Value));
@@ -185,15 +234,11 @@ namespace Tests
             editor.SetFileName(file);
             ((Button)editor.Controls.Find("saveBtn", true)[0]).PerformClick();
 
-            // Load Script, as its menu handler does after the file dialog.
+            // Load Script, its file dialog answered with the saved file.
             MainForm form = Open();
-            DataTable script = (DataTable)typeof(MainForm).GetMethod("GetDefaultScript", Private).Invoke(null, null);
-            script.ReadXml(file);
+            Opening(file, Get<ToolStripMenuItem>(form, "toolStripMenuItem17").PerformClick);
             File.Delete(file);
-            ScriptView view = new ScriptView(script);
-            forms.Add(view);
-            view.Show();
-            Set(form, "m_scriptView", view);
+            forms.Add(Assert.IsType<ScriptView>(Get<ScriptView>(form, "m_scriptView")));
 
             Button start = Get<Button>(form, "scriptBtn");
             start.PerformClick();

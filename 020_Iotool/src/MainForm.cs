@@ -1349,6 +1349,9 @@ namespace Iotool {
                 // No edit is started while a script runs, so checkbox changes made by a script do
                 // not pull focus into the override cell.
                 if (Convert.ToBoolean(mainDataGridView.Rows[e.RowIndex].Cells[0].Value) && !m_scriptRunning) {
+                    // The tick is committed already; leaving the check box by ending its edit would
+                    // commit it again and raise this event anew, so its edit is cancelled first.
+                    mainDataGridView.CancelEdit();
                     mainDataGridView.CurrentCell = mainDataGridView[1, e.RowIndex];
                     mainDataGridView.BeginEdit(false);
                 }
