@@ -6,10 +6,13 @@
  * Play lets it go on, Step lets it reach the next target and then holds it. The simulated calendar runs with
  * the clock; it starts at the real time of its first use. Start/Wait/Unregister return 0 on success; the
  * control calls return 0 (false) for ok and 1 for an error, as the wrapper's comments say. The state lives
- * in the file /dev/shm/TimeSyncDLL, mapped into each process, with a process-shared robust mutex and
- * condition; deleting the file starts afresh. Registering drops the units of processes that have ended. */
+ * in the file /dev/shm/TimeSyncDLL, mapped into each process, with a process-shared robust mutex and a
+ * futex word that waiting units sleep on (a process-shared pthread condition is left stuck when a process
+ * dies waiting on it); deleting the file starts afresh. Registering drops the units of processes that
+ * have ended. */
 #include <errno.h>
 #include <fcntl.h>
+#include <linux/futex.h>
 #include <signal.h>
 #include <stdint.h>
 #include <string.h>
@@ -17,6 +20,7 @@
 #include <sys/file.h>
 #include <sys/mman.h>
 #include <sys/stat.h>
+#include <sys/syscall.h>
 #include <time.h>
 #include <unistd.h>
 
@@ -28,7 +32,7 @@ typedef struct { int32_t used, started, pid; uint64_t target, returned; } Unit; 
 typedef struct {
     uint32_t magic, bytes;
     pthread_mutex_t lock;
-    pthread_cond_t moved;
+    uint32_t moved; /* futex word: counts the wakes */
     Unit units[MAX_UNITS];
     uint64_t sim_ns, last_target, last_real, calendar_ns, calendar_at; /* calendar_ns: posix ns at sim_ns calendar_at */
     int32_t paused, stepping, full_speed, calendar_set;
@@ -55,16 +59,11 @@ static void map_clock(void)
     }
     if (s->magic != MAGIC || s->bytes != sizeof(Clock)) {
         pthread_mutexattr_t ma;
-        pthread_condattr_t ca;
         memset(s, 0, sizeof(Clock));
         pthread_mutexattr_init(&ma);
         pthread_mutexattr_setpshared(&ma, PTHREAD_PROCESS_SHARED);
         pthread_mutexattr_setrobust(&ma, PTHREAD_MUTEX_ROBUST);
         pthread_mutex_init(&s->lock, &ma);
-        pthread_condattr_init(&ca);
-        pthread_condattr_setpshared(&ca, PTHREAD_PROCESS_SHARED);
-        pthread_condattr_setclock(&ca, CLOCK_MONOTONIC);
-        pthread_cond_init(&s->moved, &ca);
         s->speed = 1.0f;
         s->bytes = sizeof(Clock);
         s->magic = MAGIC;
@@ -81,15 +80,28 @@ static Clock *state(void)
     return s;
 }
 
-/* Takes the lock back from a process that ended holding it. */
-static void owned(int r)
+static void lock(void)
 {
-    if (r == EOWNERDEAD)
-        pthread_mutex_consistent(&s->lock);
+    if (pthread_mutex_lock(&state()->lock) == EOWNERDEAD)
+        pthread_mutex_consistent(&s->lock); /* its holder's process ended */
+}
+static void unlock(void) { pthread_mutex_unlock(&s->lock); }
+
+/* Wakes the waiting units of every process; the lock is held. */
+static void wake(void)
+{
+    s->moved++;
+    syscall(SYS_futex, &s->moved, FUTEX_WAKE, INT32_MAX, NULL, NULL, 0);
 }
 
-static void lock(void) { owned(pthread_mutex_lock(&state()->lock)); }
-static void unlock(void) { pthread_mutex_unlock(&s->lock); }
+/* Lets go of the lock until a wake or the CLOCK_MONOTONIC time until (NULL: no limit), then takes it back. */
+static void sleep_until(const struct timespec *until)
+{
+    uint32_t seen = s->moved;
+    unlock();
+    syscall(SYS_futex, &s->moved, FUTEX_WAIT_BITSET, seen, until, NULL, FUTEX_BITSET_MATCH_ANY);
+    lock();
+}
 
 static uint64_t clock_ns(clockid_t c)
 {
@@ -123,7 +135,7 @@ static void advance(void)
         s->sim_ns = target;
         if (s->stepping)
             s->paused = 1, s->stepping = 0;
-        pthread_cond_broadcast(&s->moved);
+        wake();
     }
 }
 
@@ -140,14 +152,14 @@ static void wait_for(Unit *u, uint64_t add)
     advance();
     u->target += add;
     s->last_target = u->target;
-    pthread_cond_broadcast(&s->moved);
+    wake();
     for (advance(); u->used && s->sim_ns < u->target; advance()) {
         if (!s->paused && !s->full_speed && min_target(&target) && target > s->sim_ns) {
             uint64_t until = clock_ns(CLOCK_MONOTONIC) + (uint64_t)((target - s->sim_ns) / (double)s->speed) + 1;
             struct timespec t = { until / 1000000000ULL, until % 1000000000ULL };
-            owned(pthread_cond_timedwait(&s->moved, &s->lock, &t));
+            sleep_until(&t);
         } else
-            owned(pthread_cond_wait(&s->moved, &s->lock));
+            sleep_until(NULL);
     }
 }
 
@@ -162,7 +174,7 @@ void *TimeSyncRegisterUnitDLL(const char *name, uint16_t prio, void *hParent)
         ;
     if (i < MAX_UNITS)
         s->units[i].used = 1, s->units[i].pid = getpid();
-    pthread_cond_broadcast(&s->moved);
+    wake();
     unlock();
     return (void *)(i < MAX_UNITS ? i + 1 : -1);
 }
@@ -179,7 +191,7 @@ int32_t TimeSyncUnregisterUnitDLL(void *h, uint64_t addtime, uint64_t *usedTime,
         }
         memset(u, 0, sizeof *u);
         advance();
-        pthread_cond_broadcast(&s->moved);
+        wake();
     }
     unlock();
     return u ? 0 : -1;
@@ -284,7 +296,7 @@ static void begin(void)
 
 static int32_t end(void)
 {
-    pthread_cond_broadcast(&s->moved);
+    wake();
     unlock();
     return 0;
 }
