@@ -12,6 +12,7 @@ namespace Examples
         public static void Run()
         {
             TimeSync.Speed(10);
+            TimeSync.FullSpeed(false); // the clock and its settings are shared, another program may have left it on
             TimeSync controller = new TimeSync("controller"), plant = new TimeSync("plant");
             controller.SetSimSystemTime(new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc), true);
             controller.Start();
