@@ -108,6 +108,13 @@ namespace Tests
                 .Select(a => (string)a.Attribute("value")).FirstOrDefault();
         }
 
+        // The shown net, interface, mode, name, callback and baudrate, e.g. "CAN 2|VCI2 BELRILOR Hardware|extended|7|periodic|500000".
+        private static string Fields(Form form)
+        {
+            return string.Join("|", new[] { "CanNetTextBox", "DeviceComboBox", "ModeComboBox", "deviceNameTextbox", "CallbackComboBox", "BaudrateComboBox" }
+                .Select(name => Get<Control>(form, name).Text));
+        }
+
         private static void Select(Form form, params int[] path)
         {
             TreeView tree = Get<TreeView>(form, "treeView1");
@@ -191,6 +198,21 @@ namespace Tests
             Click(form, "RemoveNetButton");
             Click(form, "saveButton", "Save", "OK");
             Assert.Equal("2 standard[CCCanInterface.dll]", Nets(file));
+        }
+
+        [Fact]
+        public void AfterTheFirstNetIsRemovedEachNetShowsItsOwnSettings()
+        {
+            File.WriteAllText(file, TwoNets.Replace("</SIMCAN>", "<CAN net=\"3\" mode=\"standard, extended\"><DEVICE dll=\"CCCanInterface.dll\">"
+                + "<ATTRIBUTE name=\"name\" value=\"CAN3\" type=\"string\" /><ATTRIBUTE name=\"callback\" value=\"sporadic\" type=\"string\" /></DEVICE></CAN></SIMCAN>"));
+            Form1 form = Start();
+            Select(form, 0);
+            Click(form, "RemoveNetButton");
+
+            Select(form, 1, 0);
+            Assert.Equal("CAN 3|CCCan Interface|standard, extended|CAN3|sporadic|125000", Fields(form));
+            Select(form, 0, 0);
+            Assert.Equal("CAN 2|VCI2 BELRILOR Hardware|extended|7|periodic|500000", Fields(form));
         }
 
         [Fact]

@@ -420,9 +420,9 @@ namespace SimCanConfigurator
                     // Expand the tree so that all the leaf nodes are available
                     treeView1.ExpandAll();
 
-                    // canNetIndex is a position in the CAN table's Rows; a position past the end
-                    // throws and lands in the fallback below.
-                    DataRow row = SimCanDataSet.Tables["CAN"].Rows[canNetIndex];
+                    // canNetIndex is the net's CAN_id, as the net node's Tag holds it; an id with
+                    // no CAN row throws and lands in the fallback below.
+                    DataRow row = SimCanDataSet.Tables["CAN"].Select("CAN_id = " + canNetIndex)[0];
                     ModeComboBox.Text = row["mode"].ToString();
                     CanNetTextBox.Text = "CAN " + m_currentCanNet.ToString();
 
@@ -497,7 +497,7 @@ namespace SimCanConfigurator
                 }
                 catch (Exception)
                 {
-                    // Any failure, such as an empty table or a row position past the end, picks a
+                    // Any failure, such as an empty table or a CAN_id with no CAN row, picks a
                     // default interface: the simulated net, or BELRILOR when UpdateBELRILORStatus found
                     // a board.
                     if (m_dongleMode == 0)
@@ -1698,7 +1698,7 @@ namespace SimCanConfigurator
 
             // Needed to solve a bug in Windows Forms (VS2005)
             SimCanDataSet = new DataSet1();
-            // The schema gives empty tables, so populateSettings below throws on Rows[1] and takes
+            // The schema gives empty tables, so populateSettings below finds no CAN row and takes
             // its fallback that picks a default interface.
             SimCanDataSet.ReadXmlSchema(schemeLocation);
 
