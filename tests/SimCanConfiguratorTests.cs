@@ -201,7 +201,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AfterTheFirstNetIsRemovedEachNetShowsItsOwnSettings()
+        public void AfterTheFirstNetIsRemovedEachNetShowsAndAppliesItsOwnSettings()
         {
             File.WriteAllText(file, TwoNets.Replace("</SIMCAN>", "<CAN net=\"3\" mode=\"standard, extended\"><DEVICE dll=\"CCCanInterface.dll\">"
                 + "<ATTRIBUTE name=\"name\" value=\"CAN3\" type=\"string\" /><ATTRIBUTE name=\"callback\" value=\"sporadic\" type=\"string\" /></DEVICE></CAN></SIMCAN>"));
@@ -211,8 +211,15 @@ namespace Tests
 
             Select(form, 1, 0);
             Assert.Equal("CAN 3|CCCan Interface|standard, extended|CAN3|sporadic|125000", Fields(form));
+            Get<ComboBox>(form, "CallbackComboBox").Text = "periodic";
+            Click(form, "modifyConfigButton");
             Select(form, 0, 0);
             Assert.Equal("CAN 2|VCI2 BELRILOR Hardware|extended|7|periodic|500000", Fields(form));
+            Click(form, "modifyConfigButton");
+            Click(form, "saveButton", "Save", "OK");
+
+            Assert.Equal("2 extended[BELRILORCanInterface.dll] 3 standard, extended[CCCanInterface.dll]", Nets(file));
+            Assert.Equal("periodic", Attribute(file, "CCCanInterface.dll", "callback"));
         }
 
         [Fact]

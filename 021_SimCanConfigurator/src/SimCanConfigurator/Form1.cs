@@ -985,10 +985,10 @@ namespace SimCanConfigurator
                 
                 bool newNetAdded = false;
 
-                // m_currentCanNet is the net number shown as CAN n, not a row position. A number
-                // past the row count is taken as a net with no CAN row yet, and one is created
-                // with the id GetCurrentCANId returned.
-                if (net > table.Rows.Count)
+                // m_currentCanNet is the net number shown as CAN n, not a row position. A net
+                // with no CAN row of that number yet gets one, with the id GetCurrentCANId
+                // returned.
+                if (table.Select("net = '" + net + "'").Length == 0)
                 {
                     // Create new line
                     dataRow["CAN_Id"] = CANId;
