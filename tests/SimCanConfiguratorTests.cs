@@ -130,6 +130,7 @@ namespace Tests
             File.WriteAllText(file, TwoNets);
             Form1 form = Start();
 
+            Assert.Equal("CAN 1|Simulated Net|standard|SIM|sporadic|125000", Fields(form));
             Assert.Equal("CAN 1[Simulated Net] CAN 2[VCI2 BELRILOR Hardware]", Tree(form));
             Select(form, 1, 0);
             Assert.Equal("CAN 2", Get<TextBox>(form, "CanNetTextBox").Text);

@@ -318,8 +318,9 @@ namespace SimCanConfigurator
                 ReadDataSetXml(fileName);
                 DataTable table = SimCanDataSet.Tables["CAN"];
                 m_numOfConfigs = table.Rows.Count;
-                // Populate the interface with configuration data.
-                populateSettings(1, 0);
+                // Populate the interface with the first net's configuration data: the ids read
+                // from the file start at 0.
+                populateSettings(0, 0);
 
                 // Set the status strip text
                 toolStripStatusLabel1.Text = fileName;
