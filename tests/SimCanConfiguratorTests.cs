@@ -108,6 +108,13 @@ namespace Tests
                 .Select(a => (string)a.Attribute("value")).FirstOrDefault();
         }
 
+        // The shown net, interface, mode, name, callback and baudrate, e.g. "CAN 2|VCI2 BELRILOR Hardware|extended|7|periodic|500000".
+        private static string Fields(Form form)
+        {
+            return string.Join("|", new[] { "CanNetTextBox", "DeviceComboBox", "ModeComboBox", "deviceNameTextbox", "CallbackComboBox", "BaudrateComboBox" }
+                .Select(name => Get<Control>(form, name).Text));
+        }
+
         private static void Select(Form form, params int[] path)
         {
             TreeView tree = Get<TreeView>(form, "treeView1");
@@ -123,6 +130,7 @@ namespace Tests
             File.WriteAllText(file, TwoNets);
             Form1 form = Start();
 
+            Assert.Equal("CAN 1|Simulated Net|standard|SIM|sporadic|125000", Fields(form));
             Assert.Equal("CAN 1[Simulated Net] CAN 2[VCI2 BELRILOR Hardware]", Tree(form));
             Select(form, 1, 0);
             Assert.Equal("CAN 2", Get<TextBox>(form, "CanNetTextBox").Text);
@@ -191,6 +199,28 @@ namespace Tests
             Click(form, "RemoveNetButton");
             Click(form, "saveButton", "Save", "OK");
             Assert.Equal("2 standard[CCCanInterface.dll]", Nets(file));
+        }
+
+        [Fact]
+        public void AfterTheFirstNetIsRemovedEachNetShowsAndAppliesItsOwnSettings()
+        {
+            File.WriteAllText(file, TwoNets.Replace("</SIMCAN>", "<CAN net=\"3\" mode=\"standard, extended\"><DEVICE dll=\"CCCanInterface.dll\">"
+                + "<ATTRIBUTE name=\"name\" value=\"CAN3\" type=\"string\" /><ATTRIBUTE name=\"callback\" value=\"sporadic\" type=\"string\" /></DEVICE></CAN></SIMCAN>"));
+            Form1 form = Start();
+            Select(form, 0);
+            Click(form, "RemoveNetButton");
+
+            Select(form, 1, 0);
+            Assert.Equal("CAN 3|CCCan Interface|standard, extended|CAN3|sporadic|125000", Fields(form));
+            Get<ComboBox>(form, "CallbackComboBox").Text = "periodic";
+            Click(form, "modifyConfigButton");
+            Select(form, 0, 0);
+            Assert.Equal("CAN 2|VCI2 BELRILOR Hardware|extended|7|periodic|500000", Fields(form));
+            Click(form, "modifyConfigButton");
+            Click(form, "saveButton", "Save", "OK");
+
+            Assert.Equal("2 extended[BELRILORCanInterface.dll] 3 standard, extended[CCCanInterface.dll]", Nets(file));
+            Assert.Equal("periodic", Attribute(file, "CCCanInterface.dll", "callback"));
         }
 
         [Fact]
