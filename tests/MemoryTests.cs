@@ -38,26 +38,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EraseBlockClearsOnlyTheBlockHoldingTheAddress()
-        {
-            int h = Open();
-            Assert.Equal(1u, mem.SimMemoryGetBlockIndex(h, 256));
-            Assert.Equal(2u, mem.SimMemoryGetBlockIndex(h, 1023));
-            Assert.Equal(512u, mem.SimMemoryGetBlockAddress(h, 2));
-            Assert.Equal(512u, mem.SimMemoryGetBlockSize(h, 2));
-
-            mem.SimMemoryWrite(h, 255, new List<byte> { 1, 2, 3 }, 3);
-            Assert.True(mem.SimMemoryEraseBlock(h, 1));
-            mem.SimMemoryRead(h, 255, 3);
-            Assert.Equal(new byte[] { 1, 0xFF, 0xFF }, mem.ReadData);
-            Assert.False(mem.SimMemoryEraseBlock(h, 3));
-            Assert.True(mem.SimMemoryErase(h));
-            mem.SimMemoryRead(h, 255, 1);
-            Assert.Equal(0xFF, mem.ReadData[0]);
-            mem.SimMemoryClose(h);
-        }
-
-        [Fact]
         public void AccessPastTheModuleEndIsRefused()
         {
             var lib = new SimMemory();

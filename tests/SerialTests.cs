@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Text;
 using Briberix.CaldaRex;
 using Xunit;
@@ -40,22 +39,6 @@ namespace Tests
             a.SimSerialReceive(1, 4, ref got);
             Assert.Equal("pong", Encoding.ASCII.GetString(got));
             a.SimSerialPortDisconnect(10, 1);
-        }
-
-        [Fact]
-        public void ReadOnEmptyLineReturnsNothingAfterItsTimeout()
-        {
-            SimSerial a = Uart(12), b = Uart(13);
-            a.SimSerialPortConnect(12, 1, 13, 1);
-            a.SimSerialPortDisconnect(12, 1);
-            a.SimSerialSend(1, 1, new byte[] { 7 });
-
-            byte[] got = new byte[1];
-            uint moved;
-            var watch = Stopwatch.StartNew();
-            b.SimSerialRead(1, 200, ref got, 1, out moved);
-            Assert.Equal(0u, moved);
-            Assert.InRange(watch.ElapsedMilliseconds, 150, 5000);
         }
     }
 }

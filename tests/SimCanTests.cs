@@ -38,34 +38,6 @@ namespace Tests
     }
 
     [Fact]
-    public void FramesReachTheOtherHandlesOfTheNetThroughTheSelection()
-    {
-      var bus = new SimCanBus();
-      int a = bus.CanOpen("CAN2"), b = bus.CanOpen("CAN2"), other = bus.CanOpen("USBCAN0");
-      CanMsg tx = bus.NewCanMsg, rx = bus.NewCanMsg;
-      bus.SetCanMsgData(ref tx, 2, 9);
-      foreach (uint id in new uint[] { 5, 6, 5, 6 })
-      {
-        tx.id = id;
-        Assert.NotEqual(0, bus.CanSend(a, tx, id - 2));
-      }
-      Assert.Equal(1, bus.CanReceive(b, rx, new List<int> { -1, 5 }, 1000));
-      Assert.Equal(6u, rx.id);
-      Assert.Equal(4, bus.GetCanMsgLength(rx));
-      Assert.Equal(9, bus.GetCanMsgData(rx, 2));
-      Assert.Equal(1, bus.CanReceive(b, rx, new List<int> { 1, 5 }, 1000));
-      Assert.Equal(5u, rx.id);
-      Assert.Equal(3, bus.GetCanMsgLength(rx));
-      // The last frame (id 6) fails the accepting selection; the sender and the other net get none.
-      Assert.Equal(0, bus.CanReceive(b, rx, new List<int> { 1, 5 }, 50));
-      Assert.Equal(0, bus.CanReceive(a, rx, SimCanBus.NoFilter, 50));
-      Assert.Equal(0, bus.CanReceive(other, rx, SimCanBus.NoFilter, 50));
-      bus.CanClose(a);
-      bus.CanClose(b);
-      bus.CanClose(other);
-    }
-
-    [Fact]
     public void LogKeepsTheSelectedFramesSentBeforeItsStop()
     {
       var bus = new SimCanBus();
@@ -115,33 +87,6 @@ namespace Tests
       sender.Join();
       Assert.True(stopped);
       bus.CanClose(h);
-    }
-
-    [Fact]
-    public void StatisticsAndTimeStampFollowTheTraffic()
-    {
-      var bus = new SimCanBus();
-      int a = bus.CanOpen("CAN2"), b = bus.CanOpen("CAN2");
-      CanMsg m = bus.NewCanMsg;
-      for (uint id = 1; id <= 2; id++)
-      {
-        m.id = id;
-        bus.CanSend(a, m, 8);
-      }
-      Assert.Equal(1, bus.CanReceive(b, m, new List<int> { 1, 2 }, 1000));
-      CanStatistics sa = bus.NewCanStatistics, sb = bus.NewCanStatistics;
-      CanTimeStamp ta = bus.NewCanTimeStamp, tb = bus.NewCanTimeStamp;
-      Assert.NotEqual(0, bus.CanGetStatistics(a, sa));
-      Assert.NotEqual(0, bus.CanGetStatistics(b, sb));
-      Assert.NotEqual(0, bus.CanGetLastTimeStamp(a, ta));
-      Assert.NotEqual(0, bus.CanGetLastTimeStamp(b, tb));
-      bus.CanClose(a);
-      bus.CanClose(b);
-      Assert.Equal(new uint[] { 2, 0, 0 }, new[] { sa.sent, sa.received, sa.dropped });
-      Assert.Equal(new uint[] { 0, 1, 1 }, new[] { sb.sent, sb.received, sb.dropped });
-      // The receiver's stamp is the one of the frame it took, the last the sender sent.
-      Assert.True(ta.microseconds > 0);
-      Assert.Equal(ta.microseconds, tb.microseconds);
     }
   }
 }

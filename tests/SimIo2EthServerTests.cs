@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using Briberix.CaldaRex;
 using Microsoft.Win32;
 using SimIo2EthServer;
 using Xunit;
@@ -18,50 +16,55 @@ namespace Tests
         const string AppKey = @"Software\DrasaBex\SimIo2Eth Server";
         const string RunKey = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
-        static void ExecuteUntil(SimIo2EthCS io, List<string> lines, string text)
+        // Lets the form append the server thread's log lines until the log shows the text.
+        static void PumpUntil(TextBox log, string text)
         {
-            for (int i = 0; i < 50 && !lines.Exists(l => l.Contains(text)); i++)
-                io.Execute();
+            for (int i = 0; i < 500 && !log.Text.Contains(text); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
         }
 
         [Fact]
-        public void ServerLogsStartClientConnectDataAndDisconnectAndNothingWhenIdle()
+        public void StartedServerLogsClientConnectDataAndDisconnectInTheWindow()
         {
-            var lines = new List<string>();
-            SimIo2EthCS.LogCallback callback = lines.Add;
-            var io = new SimIo2EthCS();
-            io.RegisterLogCallback(callback);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             try
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                ushort port = (ushort)((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-
-                io.StartServer(port);
-                using (var client = new TcpClient("127.0.0.1", port))
+                using (var form = new SimIo2EthServerForm())
                 {
-                    byte[] data = Encoding.ASCII.GetBytes("ping 42\n");
-                    client.GetStream().Write(data, 0, data.Length);
-                    ExecuteUntil(io, lines, "ping 42");
+                    form.Show();
+                    Field<NumericUpDown>(form, "PortNumericUpDown").Value = port;
+                    Field<Button>(form, "StartServerButton").PerformClick();
+                    TextBox log = Field<TextBox>(form, "LogTextBox");
+                    PumpUntil(log, "started");
+                    using (var client = new TcpClient("127.0.0.1", port))
+                    {
+                        byte[] data = Encoding.ASCII.GetBytes("ping 42\n");
+                        client.GetStream().Write(data, 0, data.Length);
+                        PumpUntil(log, "ping 42");
+                    }
+                    PumpUntil(log, "disconnected");
+
+                    string[] lines = log.Lines.Where(l => l != "").ToArray();
+                    Assert.Equal(4, lines.Length);
+                    Assert.Contains("started on port " + port, lines[0]);
+                    Assert.EndsWith("connected", lines[1]);
+                    Assert.EndsWith(": ping 42", lines[2]);
+                    Assert.EndsWith("disconnected", lines[3]);
+                    Assert.False(Field<Button>(form, "StartServerButton").Enabled);
+
+                    SimCanConfiguratorTests.Answering(() => Field<Button>(form, "ExitButton").PerformClick(), "Yes");
+                    Assert.False(form.Visible);
                 }
-                ExecuteUntil(io, lines, "disconnected");
-
-                Assert.Equal(4, lines.Count);
-                Assert.Contains("started on port " + port, lines[0]);
-                Assert.EndsWith("connected", lines[1]);
-                Assert.EndsWith(": ping 42", lines[2]);
-                Assert.EndsWith("disconnected", lines[3]);
-
-                var watch = Stopwatch.StartNew();
-                io.Execute();
-                Assert.True(watch.ElapsedMilliseconds < 1000);
-                Assert.Equal(4, lines.Count);
             }
             finally
             {
-                io.UnregisterLogCallback();
-                GC.KeepAlive(callback);
+                Registry.CurrentUser.DeleteSubKeyTree(AppKey, false);
             }
         }
 

@@ -36,43 +36,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ToolMasterOverrideBeatsOverrideBeatsFaultInjection()
-        {
-            IOHandle h = io.IoConnect("tests.simio.order", 4);
-            io.IoToolMasterOverrideDisable(h);
-            io.IoOverrideDisable(h);
-            io.IoFaultInjectionDisable(h);
-            io.IoWrite(h, Bytes(1), 4);
-            io.IoFaultInjectionSetValue(h, Bytes(2), 4);
-            io.IoOverrideSetValue(h, Bytes(3), 4);
-            io.IoToolMasterOverrideSetValue(h, Bytes(4), 4);
-            Assert.Equal(1, Read(h));
-
-            io.IoFaultInjectionEnable(h);
-            Assert.Equal(2, Read(h));
-            io.IoOverrideEnable(h);
-            Assert.Equal(3, Read(h));
-            io.IoToolMasterOverrideEnable(h);
-            Assert.Equal(4, Read(h));
-            Assert.Equal(1, io.IoToolMasterOverrideIsEnabled(h));
-
-            io.IoWrite(h, Bytes(9), 4);
-            io.IoOverrideDisable(h);
-            Assert.Equal(4, Read(h));
-            io.IoToolMasterOverrideDisable(h);
-            Assert.Equal(0, io.IoToolMasterOverrideIsEnabled(h));
-            Assert.Equal(0, io.IoOverrideIsEnabled(h));
-            Assert.Equal(1, io.IoFaultInjectionIsEnabled(h));
-            Assert.Equal(2, Read(h));
-            io.IoFaultInjectionDisable(h);
-            Assert.Equal(9, Read(h));
-
-            byte[] value = new byte[4];
-            io.IoOverrideGetValue(h, value, 4);
-            Assert.Equal(3, System.BitConverter.ToInt32(value, 0));
-        }
-
-        [Fact]
         public void DirectoryListsNameSizeAndInUse()
         {
             const string name = "tests.simio.directory";

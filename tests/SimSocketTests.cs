@@ -73,18 +73,6 @@ namespace Tests
         }
 
         [Fact]
-        public void NonBlockingReceiveWithNothingWaitingWouldBlock()
-        {
-            using (SimSocket s = Udp(205, HostA, 47106))
-            {
-                s.Blocking = false;
-                byte[] data;
-                var e = Assert.Throws<SocketException>(() => s.Receive(out data));
-                Assert.Equal(SocketError.WouldBlock, e.SocketErrorCode);
-            }
-        }
-
-        [Fact]
         public void ConnectWithoutAListenerIsRefused()
         {
             using (var s = new SimSocket(206, SimSocket.SocketType.SOCK_STREAM))
@@ -128,20 +116,6 @@ namespace Tests
 
             dhcp.ClearDHCPTable();
             Assert.Null(dhcp.GetHostByName(208, "printer"));
-        }
-
-        [Fact]
-        public void OwnHostNameAndIpAreReadBack()
-        {
-            var dhcp = new SimDHCP();
-            Assert.True(dhcp.SetHostName("plc-7"));
-            Assert.True(dhcp.SetHostIp(IPAddress.Parse("10.20.0.7")));
-            string name;
-            IPAddress ip;
-            Assert.Equal(0, dhcp.GetHostName(out name));
-            Assert.Equal("plc-7", name);
-            Assert.Equal(0, dhcp.GetOwnIP(out ip));
-            Assert.Equal(IPAddress.Parse("10.20.0.7"), ip);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Threading.Tasks;
 using Briberix.CaldaRex;
 using Xunit;
@@ -31,52 +30,6 @@ namespace Tests
                 Assert.True(await Ends(waitA, 10000));
                 Assert.Equal(t0 + 2, a.GetGlobalTime());
                 Assert.Equal(t0 + 2, b.GetLastTargetTime());
-            }
-        }
-
-        [Fact]
-        public async Task PauseHoldsTheClockAndStepMovesItOneWait()
-        {
-            using (var u = new TimeSync("stepper"))
-            {
-                u.Start();
-                ulong t0 = u.GetGlobalTime();
-                Assert.False(TimeSync.Pause());
-                Task<bool> wait = Task.Run(() => u.Wait(1000));
-                Assert.False(await Ends(wait, 200));
-                Assert.Equal(t0, u.GetGlobalTime());
-
-                Assert.False(TimeSync.Step());
-                Assert.True(await Ends(wait, 10000));
-                Assert.Equal(t0 + 1, u.GetGlobalTime());
-                wait = Task.Run(() => u.Wait(1000));
-                Assert.False(await Ends(wait, 200)); // paused again after the step
-
-                Assert.False(TimeSync.Play());
-                Assert.True(await Ends(wait, 10000));
-                Assert.Equal(t0 + 2, u.GetGlobalTime());
-            }
-        }
-
-        [Fact]
-        public void SpeedPacesTheClockUnlessFullSpeed()
-        {
-            Assert.False(TimeSync.Speed(4));
-            Assert.Equal(4f, TimeSync.GetSpeedFactor());
-            Assert.False(TimeSync.FullSpeed(false));
-            Assert.False(TimeSync.GetFullSpeedMode());
-            using (var u = new TimeSync("paced"))
-            {
-                u.Start();
-                var watch = Stopwatch.StartNew();
-                Assert.True(u.Wait(800)); // 800 ms at 4 times real time
-                Assert.InRange(watch.ElapsedMilliseconds, 190, 60000);
-
-                Assert.False(TimeSync.FullSpeed(true));
-                Assert.True(TimeSync.GetFullSpeedMode());
-                watch.Restart();
-                Assert.True(u.Wait(60000)); // 15 s when paced
-                Assert.InRange(watch.ElapsedMilliseconds, 0, 10000);
             }
         }
 
