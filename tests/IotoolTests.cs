@@ -83,7 +83,7 @@ namespace Tests
         // then the file typed into its file name box, each followed by Open (the folder the dialog
         // starts in may not exist here). A dialog or box still open 5 s later is answered with its
         // first button, so that the test fails instead of hanging.
-        private static void Opening(string path, Action action)
+        internal static void Opening(string path, Action action)
         {
             Queue<string> typed = new Queue<string>(new[] { Path.GetDirectoryName(path), path });
             int ticks = 0;

@@ -61,7 +61,7 @@ namespace Tests
         // button whose text is in answers, as a person would. The click is posted, so that a box it
         // opens in turn is answered too; a box left unanswered for 5 s is closed, so that the test
         // fails instead of hanging.
-        private static void Answering(Action action, params string[] answers)
+        internal static void Answering(Action action, params string[] answers)
         {
             HashSet<Form> answered = new HashSet<Form>();
             int ticks = 0;
