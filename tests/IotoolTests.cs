@@ -38,13 +38,13 @@ namespace Tests
             return form;
         }
 
-        private static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, Private).GetValue(o);
+        internal static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, Private).GetValue(o);
 
         private static void Set(object o, string field, object value) => o.GetType().GetField(field, Private).SetValue(o, value);
 
         private static void Tick(MainForm form) => typeof(MainForm).GetMethod("updateTimer_Tick", Private).Invoke(form, new object[] { null, EventArgs.Empty });
 
-        private static void Pump(Func<bool> done)
+        internal static void Pump(Func<bool> done)
         {
             for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(10))
             {

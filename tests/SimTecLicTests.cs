@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Windows.Forms;
@@ -41,7 +40,7 @@ namespace Tests
             Directory.Delete(dir, true);
         }
 
-        private T Get<T>(string name) => (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        private T Get<T>(string name) => IotoolTests.Get<T>(form, name);
 
         private Button Tab(int index, string button)
         {
