@@ -217,6 +217,7 @@ namespace Tests
             Select(form, 0, 0);
             Assert.Equal("CAN 2|VCI2 BELRILOR Hardware|extended|7|periodic|500000", Fields(form));
             Click(form, "modifyConfigButton");
+            Assert.Equal("CAN 2", Get<TreeView>(form, "treeView1").SelectedNode.Parent.Text);
             Click(form, "saveButton", "Save", "OK");
 
             Assert.Equal("2 extended[BELRILORCanInterface.dll] 3 standard, extended[CCCanInterface.dll]", Nets(file));

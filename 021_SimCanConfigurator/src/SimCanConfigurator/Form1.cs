@@ -387,6 +387,7 @@ namespace SimCanConfigurator
             {
                 TreeNode node = new TreeNode();
                 node.Text = "CAN " + row["net"].ToString();
+                node.Name = node.Text;
                 node.Tag = row["CAN_id"];
                 root.Nodes.Add(node);
 
@@ -608,7 +609,7 @@ namespace SimCanConfigurator
             try
             {
                 // If last config is new don't allow new nets
-                if (treeView1.Nodes[0].Nodes.Count > 0 && (int)treeView1.Nodes[0].Nodes[m_currentCanNet - 1].FirstNode.Tag == -1)
+                if (treeView1.Nodes[0].Nodes.Count > 0 && (int)treeView1.Nodes[0].Nodes["CAN " + m_currentCanNet].FirstNode.Tag == -1)
                 {
                     SelectCurrentNode(treeView1.SelectedNode.Index);
                     return;
@@ -669,6 +670,7 @@ namespace SimCanConfigurator
 
             TreeNode node = new TreeNode();
             node.Text = "CAN " + ( newValue + (System.Convert.ToInt32(1)-System.Convert.ToInt32(0)));
+            node.Name = node.Text;
             node.Tag = newValue;
             canConfigRoot.Nodes.Add(node);
 
@@ -1565,11 +1567,11 @@ namespace SimCanConfigurator
         private void SelectParentNode()
         {
             // Select the parent node (net)
-            if (treeView1.Nodes[0].Nodes.Count >= m_currentCanNet)
+            if (treeView1.Nodes[0].Nodes.ContainsKey("CAN " + m_currentCanNet))
             {
-                // The guard skips selection when the net number exceeds the number of net nodes,
-                // e.g. net 3 with two nets left; then the tree only gets focus.
-                treeView1.SelectedNode = treeView1.Nodes[0].Nodes[m_currentCanNet - 1];
+                // The guard skips selection when no net node is keyed "CAN " plus the net number,
+                // e.g. a net just removed; then the tree only gets focus.
+                treeView1.SelectedNode = treeView1.Nodes[0].Nodes["CAN " + m_currentCanNet];
             }
             treeView1.Select();
         }
@@ -1579,9 +1581,9 @@ namespace SimCanConfigurator
             // Selects the node after the tree has been updated
             try
             {
-                // An index no longer present after the rebuild throws and is ignored, leaving the
+                // A net or index no longer present after the rebuild throws and is ignored, leaving the
                 // selection as it was.
-                treeView1.SelectedNode = treeView1.Nodes[0].Nodes[m_currentCanNet - 1].Nodes[selectedNodeIndex];
+                treeView1.SelectedNode = treeView1.Nodes[0].Nodes["CAN " + m_currentCanNet].Nodes[selectedNodeIndex];
             }
             catch (Exception)
             {
