@@ -15,7 +15,7 @@ namespace Tests
 {
     // Drives Iotool's MainForm (under Xvfb) as its menus and controls do, against the shared port
     // table. Each test writes its own ports first; other ports in the table are left alone. The
-    // settings file is pointed at a temporary file. Nothing here may reach a MessageBox.
+    // settings file is pointed at a temporary file. Only the script test meets message boxes, and answers them.
     public class IotoolTests : IDisposable
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
@@ -249,6 +249,37 @@ namespace Tests
             Assert.Equal(5, seen[0]);
             Assert.Contains(42, seen);
             Assert.Equal(5, Read(h));
+        }
+
+        [Fact]
+        public void ScriptThatCannotRunEndsAndReleasesItsSignal()
+        {
+            IOHandle h = Port("tests.iotool.script.fail", 5);
+            string file = settings + ".script.xml";
+            File.WriteAllText(file, "<DocumentElement><ToXml><SignalName>x</Sig");
+            MainForm form = Open();
+            ToolStripMenuItem load = Get<ToolStripMenuItem>(form, "toolStripMenuItem17");
+            // Load Script on a file that is no script XML: its error is shown, nothing is loaded.
+            Opening(file, () => SimCanConfiguratorTests.Answering(load.PerformClick, "OK"));
+            Assert.Null(Get<ScriptView>(form, "m_scriptView"));
+
+            // Scripts of one row each: a signal that isn't there, a value that is no number, an
+            // override time that the worker thread cannot wait.
+            Button start = Get<Button>(form, "scriptBtn");
+            foreach (string row in new[] { "tests.iotool.no.such.port|1|1", "tests.iotool.script.fail|x|1", "tests.iotool.script.fail|42|-1" })
+            {
+                string[] cells = row.Split('|');
+                File.WriteAllText(file, string.Format("<DocumentElement><ToXml><SignalName>{0}</SignalName><OverrideValue>{1}</OverrideValue>" +
+                    "<OverrideTime>{2}</OverrideTime><StartTimeOffset>0</StartTimeOffset></ToXml></DocumentElement>", cells[0], cells[1], cells[2]));
+                Opening(file, load.PerformClick);
+                forms.Add(Get<ScriptView>(form, "m_scriptView"));
+                SimCanConfiguratorTests.Answering(() => { start.PerformClick(); Pump(() => start.Text == "Start Script"); }, "OK");
+                Assert.Equal("Start Script", start.Text);
+                Assert.False(Get<bool>(form, "m_scriptRunning"));
+                Assert.Equal(5, Read(h));
+                Assert.False(Convert.ToBoolean(Row(Get<CustomDataGridView>(form, "mainDataGridView"), "tests.iotool.script.fail").Cells[0].Value));
+            }
+            File.Delete(file);
         }
 
         [Fact]

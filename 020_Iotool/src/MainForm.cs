@@ -845,13 +845,18 @@ namespace Iotool {
                 m_simIoPort.IoToolMasterOverrideDisable(handle);
                 ScriptSignalStopEvent stopEvent = new ScriptSignalStopEvent(OnScriptSignalStopEvent);
                 Invoke(stopEvent, data, scripter.Handle);
-                m_scriptThreadsExitNum++;
             } catch {
                 MessageBox.Show(Iotool.Properties.Resources.ErrorActiveScript, Iotool.Properties.Resources.ScriptError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                // A failed row releases its signal and clears its grid row all the same.
+                m_simIoPort.IoToolMasterOverrideDisable(new IOHandle(((ScriptHolder) data).Handle));
+                if (IsHandleCreated) {
+                    Invoke(new ScriptSignalStopEvent(OnScriptSignalStopEvent), data, ((ScriptHolder) data).Handle);
+                }
             }
-            // The thread whose exit count reaches the number of started threads reports
-            // completion, which resets the button and m_scriptRunning.
-            if (m_scriptThreadsExitNum == m_scriptThreadsNum) {
+            // Every thread counts as exited, failed or not. The one whose exit count reaches the
+            // number of started threads reports completion, which resets the button and
+            // m_scriptRunning, unless the form is already gone.
+            if (Interlocked.Increment(ref m_scriptThreadsExitNum) == m_scriptThreadsNum && IsHandleCreated) {
                 ScriptDoneEvent done = new ScriptDoneEvent(OnScriptDoneEvent);
                 Invoke(done, data, 0);
             }
@@ -951,6 +956,10 @@ namespace Iotool {
                             thread.Start(m_scriptHold[i]);
                         }
                     }
+                    // With no row matched, no thread is left to report completion.
+                    if (m_scriptThreadsNum == 0) {
+                        OnScriptDoneEvent(this, 0);
+                    }
                 } else {
                     // This branch only resets the button. It does not change m_scriptRunning or
                     // touch threads already started.
@@ -961,6 +970,7 @@ namespace Iotool {
                 // value.
                 MessageBox.Show(Iotool.Properties.Resources.InvalidScriptValue);
                 SetStartScriptBtn();
+                m_scriptRunning = false;
             }
         }
 
@@ -981,8 +991,9 @@ namespace Iotool {
         }
 
         private void toolStripMenuItem16_Click(object sender, EventArgs e) {
-            AboutBox aboutBox = new AboutBox();
-            aboutBox.ShowDialog(this);
+            using (AboutBox aboutBox = new AboutBox()) {
+                aboutBox.ShowDialog(this);
+            }
         }
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e) {
@@ -1072,6 +1083,7 @@ namespace Iotool {
                 // A filter view that does not commit is closed and not kept in m_filterViewList.
                 if (filterView.Commit(passedCells, ref m_data)) {
                     m_filterViewList.Add(filterView);
+                    filterView.FormClosed += delegate { m_filterViewList.Remove(filterView); };
                     filterView.Visible = true;
                     filterView.UpdateGrid();
                     this.Focus();                    
@@ -1081,6 +1093,7 @@ namespace Iotool {
             } else {
                 // No rows selected, input must be a bad string
                 MessageBox.Show("No signals could be filtered.", "Filter", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                filterView.Close();
             }
         }
 
@@ -1094,7 +1107,7 @@ namespace Iotool {
             // When Basic returns false, every filter view is closed and the optional columns are
             // not refreshed on this tick.
             if (m_data.Basic(ref mainDataGridView, false) == false) {  // No new signal names, update other columns
-                foreach (FilterView filterView in m_filterViewList) {
+                foreach (FilterView filterView in m_filterViewList.ToArray()) {
                     filterView.Close();
                 }
                 return;
@@ -1262,7 +1275,13 @@ namespace Iotool {
             scriptOpenFileDialog.DefaultExt = Iotool.Properties.Resources.XMLExt;
             scriptOpenFileDialog.Filter = Iotool.Properties.Resources.XMLFilter;
             if (scriptOpenFileDialog.ShowDialog() == DialogResult.OK) {
-                dt.ReadXml(scriptOpenFileDialog.FileName);
+                try {
+                    dt.ReadXml(scriptOpenFileDialog.FileName);
+                } catch (Exception ex) {
+                    // A file that is no script leaves the loaded script as it was.
+                    MessageBox.Show(ex.Message, Iotool.Properties.Resources.ScriptError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 if (dt.Rows.Count == 0) {
                     MessageBox.Show(Iotool.Properties.Resources.ScriptEmpty);
                     m_scriptView = null;
@@ -1406,6 +1425,7 @@ namespace Iotool {
             if (passedCells > 0) {
                 if (filterView.Commit(passedCells, ref m_data)) {
                     m_filterViewList.Add(filterView);
+                    filterView.FormClosed += delegate { m_filterViewList.Remove(filterView); };
                     filterView.Visible = true;
                     filterView.UpdateGrid();
                     this.Focus();                    
@@ -1415,6 +1435,7 @@ namespace Iotool {
             } else {
                 // No rows selected, input must be a bad string                
                 MessageBox.Show("No signal name matched the filter string.", "Filter", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                filterView.Close();
             }
         }
 
@@ -1433,7 +1454,7 @@ namespace Iotool {
             // closes.
             if (Int32.TryParse(maxEntriesComboBox1.Text, out temp)) {
                 m_tmpMaxEntries = temp;
-            } else {
+            } else if (maxEntriesComboBox1.Text.Length > 0) {
                 MessageBox.Show("Change is not accepted! Input is not an Integer.", "Invalid input");
             }                   
         }
