@@ -624,17 +624,24 @@ namespace DrasaBex.CaldaRex
                 if(CaldaRexBA.Model.Command.Display == Display.Full)
                 {
                     var sb = new StringBuilder("The following files are in use. Please close the applications that are using them.\n");
-                    // The engine reports files in pairs. An all-digit first entry is read as a
-                    // process id, and otherwise the second entry is shown; for example, "1234"
-                    // resolves to that process's name. The i + 1 < Count test skips an unpaired
-                    // last entry.
+                    // The engine reports files in pairs. A non-empty all-digit first entry is read
+                    // as a process id, and otherwise the second entry is shown; for example, "1234"
+                    // resolves to that process's name, or to the second entry once the process has
+                    // exited. The i + 1 < Count test skips an unpaired last entry.
                     for (int i = 0; i + 1 < e.Files.Count; i += 2)
                     {
-                        bool isProcess = e.Files[i].All(c => c >= '0' && c <= '9');
+                        bool isProcess = e.Files[i].Length > 0 && e.Files[i].All(c => c >= '0' && c <= '9');
                         if (isProcess)
                         {
-                            var p = Process.GetProcessById(int.Parse(e.Files[i]));
-                            sb.AppendLine(" - " + p.ProcessName + " (Process Id: " + p.Id + ")");
+                            try
+                            {
+                                var p = Process.GetProcessById(int.Parse(e.Files[i]));
+                                sb.AppendLine(" - " + p.ProcessName + " (Process Id: " + p.Id + ")");
+                            }
+                            catch (SystemException)
+                            {
+                                sb.AppendLine(" - " + e.Files[i + 1]);
+                            }
                         }
                         else
                         {
@@ -643,19 +650,28 @@ namespace DrasaBex.CaldaRex
                     }
 
                     // Invoke blocks until the dialog is answered, so e.Result is set before this
-                    // handler returns to the engine.
-                    CaldaRexBA.View.Dispatcher.Invoke(new Action(() =>
+                    // handler returns to the engine. The lock is let go meanwhile: a Cancel click
+                    // waiting for it on the UI thread would keep the dialog from ever running.
+                    System.Threading.Monitor.Exit(this);
+                    try
                     {
-                        // A true answer from the dialog means cancel, and false means retry.
-                        if (_alertFilesInUse(sb.ToString(), "Files in use"))
+                        CaldaRexBA.View.Dispatcher.Invoke(new Action(() =>
                         {
-                            e.Result = Result.Cancel;
-                        }
-                        else
-                        {
-                            e.Result = Result.Retry;
-                        }
-                    }));
+                            // A true answer from the dialog means cancel, and false means retry.
+                            if (_alertFilesInUse(sb.ToString(), "Files in use"))
+                            {
+                                e.Result = Result.Cancel;
+                            }
+                            else
+                            {
+                                e.Result = Result.Retry;
+                            }
+                        }));
+                    }
+                    finally
+                    {
+                        System.Threading.Monitor.Enter(this);
+                    }
                 }
                 else
                 {
