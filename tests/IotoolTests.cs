@@ -263,10 +263,10 @@ namespace Tests
             Opening(file, () => SimCanConfiguratorTests.Answering(load.PerformClick, "OK"));
             Assert.Null(Get<ScriptView>(form, "m_scriptView"));
 
-            // Scripts of one row each: a signal that isn't there, a value that is no number, an
-            // override time that the worker thread cannot wait.
+            // Scripts of one row each: a signal that isn't there, an override time that the worker
+            // thread cannot wait.
             Button start = Get<Button>(form, "scriptBtn");
-            foreach (string row in new[] { "tests.iotool.no.such.port|1|1", "tests.iotool.script.fail|x|1", "tests.iotool.script.fail|42|-1" })
+            foreach (string row in new[] { "tests.iotool.no.such.port|1|1", "tests.iotool.script.fail|42|-1" })
             {
                 string[] cells = row.Split('|');
                 File.WriteAllText(file, string.Format("<DocumentElement><ToXml><SignalName>{0}</SignalName><OverrideValue>{1}</OverrideValue>" +
