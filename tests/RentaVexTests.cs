@@ -42,5 +42,26 @@ namespace Tests
             Assert.Contains(" Name: " + "tests.log.two".PadRight(35) + "Value: 22", lines);
             Assert.Contains(" Name: " + "tests.logsel".PadRight(35) + "Value: 33", lines);
         }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void IoLogsWriteAPortSmallerThanFourBytes(bool exclusive)
+        {
+            SimIo simIo = new SimIo();
+            List<byte> data = simIo.NewDataList;
+            data.Add(7);
+            simIo.IoWriteSpecSize(simIo.IoConnectSpecSize("tests.tiny", 1), data, 1);
+            string path = Path.GetTempFileName();
+
+            if (exclusive)
+                simIo.IoLogExcl(path, "", simIo.NewIoPortSel);
+            else
+                simIo.IoLogIncl(path, "tests.tiny", simIo.NewIoPortSel);
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Contains(" Name: " + "tests.tiny".PadRight(35) + "Value: 7", lines);
+        }
     }
 }

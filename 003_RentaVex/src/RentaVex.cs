@@ -355,11 +355,12 @@ namespace RentaVex
                     // A new handle is opened for each logged port and never stored in handleArr,
                     // so the index-based methods cannot use it.
                     IOHandle handle = simIoPort.IoConnect(ioPorts[i].name, ioPorts[i].size);
-                    byte[] data = new byte[ioPorts[i].size];
+                    // At least four bytes, so that a smaller port reads as an Int32 with zeros above
+                    // its own bytes.
+                    byte[] data = new byte[Math.Max(ioPorts[i].size, 4)];
                     simIoPort.IoRead(handle, ref data, ioPorts[i].size);
 
-                    // Only the first four bytes are written as an Int32. A port with a size below
-                    // 4 makes ToInt32 throw.
+                    // Only the first four bytes are written as an Int32.
                     logFile.WriteLine(" Name: {0}Value: {1}", ioPorts[i].name.PadRight(35), BitConverter.ToInt32(data, 0));
                     
                 }
@@ -404,7 +405,7 @@ namespace RentaVex
                 for (int i = 0; i < ioPorts.Count; ++i)
                 {
                     IOHandle handle = simIoPort.IoConnect(ioPorts[i].name, ioPorts[i].size);
-                    byte[] data = new byte[ioPorts[i].size];
+                    byte[] data = new byte[Math.Max(ioPorts[i].size, 4)];
                     simIoPort.IoRead(handle, ref data, ioPorts[i].size);
 
                     logFile.WriteLine(" Name: {0}Value: {1}", ioPorts[i].name.PadRight(35), BitConverter.ToInt32(data, 0));
@@ -529,7 +530,12 @@ namespace RentaVex
             List<byte[]> data = new List<byte[]>();
 
             for (int i = 0; i < numOfPorts; ++i)
-                data.Add(simIo.IoReadSpecSize(handle[i], size[i]));
+            {
+                // A port smaller than four bytes is padded with zeros, so it reads as an Int32.
+                byte[] value = simIo.IoReadSpecSize(handle[i], size[i]);
+                Array.Resize(ref value, Math.Max(size[i], 4));
+                data.Add(value);
+            }
             
             return data;
         }
