@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using RentaVex;
 using Xunit;
 
@@ -62,6 +64,32 @@ namespace Tests
             string[] lines = File.ReadAllLines(path);
             File.Delete(path);
             Assert.Contains(" Name: " + "tests.tiny".PadRight(35) + "Value: 7", lines);
+        }
+
+        [Fact]
+        public void TimeLogReadsEachSelectedPortWithItsOwnSize()
+        {
+            SimIo simIo = new SimIo();
+            simIo.IoWrite(simIo.IoConnect("tests.timelog.value"), 1 << 24);
+            simIo.IoConnectSpecSize("tests.timelog.tiny", 1);
+            // The log numbers its connections from 0: the value port is selected until one of its
+            // connections has the number of the one-byte port's entry.
+            int tiny = 0;
+            while (tiny < simIo.IoGetNumEntries() && simIo.IoGetNameInfo(tiny) != "tests.timelog.tiny")
+                tiny++;
+            List<string> sel = simIo.NewIoPortSel;
+            sel.AddRange(Enumerable.Repeat("tests.timelog.value", tiny + 1));
+            string path = Path.GetTempFileName();
+
+            simIo.IoStartTimeLog(path, sel, false);
+            Thread.Sleep(200);
+            simIo.IoStopTimeLog();
+            Thread.Sleep(200);
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Equal(tiny + 1, lines.Length);
+            Assert.All(lines, line => Assert.EndsWith("Value: 16777216", line));
         }
     }
 }

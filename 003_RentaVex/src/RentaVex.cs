@@ -516,8 +516,15 @@ namespace RentaVex
         {
             List<Int32> sizes = new List<Int32>();
 
+            // IoGetSizeInfo takes a port entry index, not a handle index, so each selected
+            // port's entry is found by its name.
             for (int i = 0; i < numOfPorts; ++i)
-                sizes.Add(simIo.IoGetSizeInfo(handles[i]));
+                for (int entry = 0; entry < simIo.IoGetNumEntries(); ++entry)
+                    if (simIo.IoGetNameInfo(entry) == ioPortSel[i])
+                    {
+                        sizes.Add(simIo.IoGetSizeInfo(entry));
+                        break;
+                    }
             
             return sizes;
         }
@@ -548,9 +555,6 @@ namespace RentaVex
             {
                 // Connect to all io in the simulation
                 List<Int32> handles = IoConnect();
-                // The handle indices from IoConnect are passed to IoGetSizeInfo, which takes a
-                // port entry index. The two match only when they happen to number the ports the
-                // same way.
                 List<Int32> sizes = IoGetSizeInfo(handles);
                 // Read the current values of the io interfaces in the simulation.
                 List<byte[]> oldValues = IoReadSpecSize(handles, sizes);
