@@ -45,6 +45,22 @@ namespace Tests
             Assert.Contains(" Name: " + "tests.logsel".PadRight(35) + "Value: 33", lines);
         }
 
+        [Fact]
+        public void IoLogExclLeavesOutTheSelectedPorts()
+        {
+            SimIo simIo = new SimIo();
+            simIo.IoWrite(simIo.IoConnect("tests.excl.kept"), 1);
+            simIo.IoWrite(simIo.IoConnect("tests.excl.left"), 2);
+            string path = Path.GetTempFileName();
+
+            simIo.IoLogExcl(path, "", new List<string> { "tests.excl.left" });
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Contains(" Name: " + "tests.excl.kept".PadRight(35) + "Value: 1", lines);
+            Assert.DoesNotContain(lines, line => line.Contains("tests.excl.left"));
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

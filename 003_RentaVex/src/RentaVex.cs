@@ -332,16 +332,10 @@ namespace RentaVex
             List<IoInfo> exclPorts = new List<IoInfo>();
             foreach (IoInfo info in ioPorts)
             {
-                // A selected port is still logged when its name contains nameId. An empty nameId
-                // matches every name, so the selection then excludes nothing.
+                // A selected port is never logged, whatever its name; nameId plays no part here.
                 if (!ioPortSel.Contains(info.name))
                 {
                     exclPorts.Add(info);
-                }
-                else
-                {
-                    if (info.name.Contains(nameId))
-                        exclPorts.Add(info);
                 }
             }
             ioPorts = exclPorts;
