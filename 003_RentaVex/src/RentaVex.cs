@@ -436,8 +436,9 @@ namespace RentaVex
         /// </summary>
         public void IoStartTimeLog(String filePath,List<String> ioPortSel, bool logTime)
         {
-            // Each start replaces logIo. A thread that was started earlier keeps running with its
-            // own flag, and IoStopTimeLog can no longer reach it.
+            // Each start replaces logIo, so a log that is still running is told to stop first.
+            if (logIo != null)
+                logIo.Log = false;
             logIo = new LogIo(ioPortSel, filePath, logTime);
             logIo.Log = true;
             // The thread is started and not kept, so nothing here waits for it to finish or tells
