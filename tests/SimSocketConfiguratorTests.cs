@@ -38,6 +38,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AFlagThatIsNotTrueOrFalseGivesDefaults()
+        {
+            File.WriteAllText(FilePath, "<SimSocket UseBridge=\"true\" UseTcpHint=\"1\" />");
+            var store = new XmlDataStore(FilePath);
+            Assert.False(store.IsLoaded);
+            Assert.False(store.UseBridge);
+            Assert.Equal("1000", store.MaxSockets);
+        }
+
+        [Fact]
         public void SaveAndLoadRoundTrip()
         {
             var store = new XmlDataStore(FilePath);

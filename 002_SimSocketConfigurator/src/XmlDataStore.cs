@@ -31,9 +31,17 @@ namespace SimSocketConfigurator
         {
             _path = path;
 
-            // IsLoaded is false when the file cannot be opened or parsed, or its root is not
-            // SimSocket. Only in that case are the defaults below applied.
-            IsLoaded = TryParseXml(path);
+            // IsLoaded is false when the file cannot be opened or parsed, its root is not
+            // SimSocket, or a flag is neither true nor false. Only in that case are the defaults
+            // below applied.
+            try
+            {
+                IsLoaded = TryParseXml(path);
+            }
+            catch (FormatException)
+            {
+                IsLoaded = false;
+            }
 
             if (!IsLoaded)
             {
