@@ -48,6 +48,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AFileWithoutALimitLoadsTheDefaultAndSaves()
+        {
+            File.WriteAllText(FilePath, "<SimSocket UseBridge=\"true\" MaxSockets=\"42\" />");
+            var store = new XmlDataStore(FilePath);
+            Assert.True(store.IsLoaded);
+            Assert.True(store.TrySave());
+            Assert.Equal(new[] { "42", "2000" }, new[] { store.MaxSockets, store.MaxDhcpTableSize });
+        }
+
+        [Fact]
         public void SaveAndLoadRoundTrip()
         {
             var store = new XmlDataStore(FilePath);

@@ -19,11 +19,11 @@ namespace SimSocketConfigurator
         public bool UseBridgeUdpFilter { get; set; }
         public bool RunBridgeInBackground { get; set; }
         public bool UseTcpHint { get; set; }
-        public string MaxSockets { get; set; }
-        public string MaxMulticastSockets { get; set; }
-        public string MaxMulticastGroups { get; set; }
-        public string SocketBufferSize { get; set; }
-        public string MaxDhcpTableSize { get; set; }
+        public string MaxSockets { get; set; } = "1000";
+        public string MaxMulticastSockets { get; set; } = "500";
+        public string MaxMulticastGroups { get; set; } = "500";
+        public string SocketBufferSize { get; set; } = "65535";
+        public string MaxDhcpTableSize { get; set; } = "2000";
 
         private ICollection<Bridge> _bridges = new List<Bridge>();
 
@@ -33,7 +33,8 @@ namespace SimSocketConfigurator
 
             // IsLoaded is false when the file cannot be opened or parsed, its root is not
             // SimSocket, or a flag is neither true nor false. Only in that case are the defaults
-            // below applied.
+            // below applied. The limits start at their defaults, which a file that leaves one out
+            // keeps; none is read before a failure.
             try
             {
                 IsLoaded = TryParseXml(path);
@@ -49,11 +50,6 @@ namespace SimSocketConfigurator
                 UseBridgeUdpFilter = true;
                 RunBridgeInBackground = false;
                 UseTcpHint = false;
-                MaxSockets = "1000";
-                MaxMulticastGroups = "500";
-                MaxMulticastSockets = "500";
-                SocketBufferSize = "65535";
-                MaxDhcpTableSize = "2000";
                 _bridges = new List<Bridge>();
             }
         }
