@@ -48,7 +48,7 @@ namespace SimSocketConfigurator
                     var result = ValidateIp();
                     if (!string.IsNullOrEmpty(result))
                     {
-                        sb.Append(result);
+                        sb.Append(result).Append(' ');
                     }
                 }
 
@@ -57,15 +57,13 @@ namespace SimSocketConfigurator
                     var result = ValidateIpNet();
                     if (!string.IsNullOrEmpty(result))
                     {
-                        sb.Append(result);
+                        sb.Append(result).Append(' ');
                     }
                 }
 
                 if (sb.Length != 0)
                 {
-                    // Messages are joined with no separator, and the last character is dropped. A
-                    // single error such as "Please enter an integer." comes back as "Please enter
-                    // an integer".
+                    // Each message is followed by a space, and the last one is dropped.
                     return sb.Remove(sb.Length - 1, 1).ToString();
                 }
                 else
