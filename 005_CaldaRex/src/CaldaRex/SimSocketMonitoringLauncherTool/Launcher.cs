@@ -120,10 +120,13 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
 
         public void StopAllMonitoring()
         {
-            // Watcher threads may remove entries from m_aServers while this loop is running.
-            foreach (var server in m_aServers)
+            // Watcher threads remove entries from m_aServers under m_lock, so the loop holds it.
+            lock (m_lock)
             {
-                StopMonitoringServer(Convert.ToUInt16(server.Key));
+                foreach (var server in m_aServers)
+                {
+                    StopMonitoringServer(Convert.ToUInt16(server.Key));
+                }
             }
         }
 
