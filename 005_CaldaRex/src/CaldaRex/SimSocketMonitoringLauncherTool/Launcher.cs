@@ -30,11 +30,13 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
             }
             else
             {
-                // The duplicate check is made outside m_lock, while the entry is removed under the
-                // lock on the watcher thread.
-                if (m_aServers.ContainsKey(IPNet.ToString()))
+                // The check and the add hold m_lock, under which the watcher threads remove entries.
+                lock (m_lock)
                 {
-                    throw new Exception("Wireshark for IP net " + IPNet.ToString() + " is already running.");
+                    if (m_aServers.ContainsKey(IPNet.ToString()))
+                    {
+                        throw new Exception("Wireshark for IP net " + IPNet.ToString() + " is already running.");
+                    }
                 }
 
                 Process procSSM = new Process();
@@ -46,7 +48,10 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                     GetWiresharkParams(IPNet, launcherConfiguration.WSStartMonitoring, launcherConfiguration.WSSequenceWarningOff, launcherConfiguration.WSChecksumWarningOff) + "\"";
                 procSSM.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 procSSM.Start();
-                m_aServers.Add(IPNet.ToString(), procSSM);
+                lock (m_lock)
+                {
+                    m_aServers.Add(IPNet.ToString(), procSSM);
+                }
 
                 // Once the server exits, its network is freed for a new Launch. The callback is
                 // not run once IsClosingEvent has been set.
@@ -62,6 +67,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                   {
                       m_aServers.Remove(IPNet.ToString());
                   }
+                  procSSM.Dispose();
                     
                   // WaitOne(0) only tests the event without blocking.
                   if (!IsClosingEvent.WaitOne(0))
@@ -104,11 +110,12 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
             try
             {
                 // The server is asked to stop through this named event rather than being killed.
-                // If no server is waiting on the name, the event is simply created and then
-                // signalled.
+                // If no server has the name open, the event is created, signalled and gone again
+                // once its handle is closed, so it can't stop a later server.
                 string sMonitoringEvent = "IPNET_" + IPnet + "_MONITORING_CLOSE_EVENT";
                 var mre = new EventWaitHandle(false, EventResetMode.AutoReset, sMonitoringEvent);
                 mre.Set();
+                mre.Close();
             }
             catch { /* Already stopped? */}
         }
