@@ -161,11 +161,10 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
 
                 try
                 {
-                    // A save that fails with a configuration error is ignored, and the method
-                    // still reports success.
+                    // A save that fails with a configuration error is reported as a failure.
                     config.Save(ConfigurationSaveMode.Full);
                 }
-                catch (ConfigurationErrorsException) { }
+                catch (ConfigurationErrorsException) { return false; }
 
                 bRetVal = true;
             }
