@@ -68,7 +68,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
         public LauncherConfiguration()
         {
             SSMServerPath = ".\\SimSocketMonitoringServer.exe";
-            WSPath = "C:\\Program Files\\Wireshark.Wireshark.exe";
+            WSPath = "C:\\Program Files\\Wireshark\\Wireshark.exe";
             WSStartMonitoring = true;
             WSSequenceWarningOff = true;
             WSChecksumWarningOff = true;
@@ -92,6 +92,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                     // The registry's default value for the App Paths key wins over the saved
                     // Wireshark setting. The saved value is read only when that key is absent.
                     WSPath = key.GetValue("").ToString();
+                    key.Close();
                 }
                 else
                 {
@@ -105,6 +106,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                     // The Installed value must end with a path separator, because "bin\" is
                     // appended directly with no separator in between.
                     SSMServerPath = key.GetValue("Installed").ToString() + @"bin\SimSocketMonitoringServer.exe";
+                    key.Close();
                 }
                 else
                 {
