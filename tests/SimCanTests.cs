@@ -88,5 +88,18 @@ namespace Tests
       Assert.True(stopped);
       bus.CanClose(h);
     }
+
+    [Fact]
+    public void ARefusedSecondLogStartLeavesTheLogsChannelToItsStop()
+    {
+      var bus = new SimCanBus();
+      // The log's channel gets the first free handle: the one this open and close give back.
+      int logHandle = bus.CanOpen("CAN1");
+      bus.CanClose(logHandle);
+      Assert.True(bus.CanStartLog("CAN1", SimCanBus.NoFilter));
+      Assert.False(bus.CanStartLog("CAN1", SimCanBus.NoFilter));
+      bus.CanStopLog();
+      Assert.Equal(0, bus.CanGetStatistics(logHandle, bus.NewCanStatistics));
+    }
   }
 }

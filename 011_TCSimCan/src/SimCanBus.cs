@@ -166,13 +166,13 @@ namespace TCSimCan
     /// <param name="canMsgSel">IDs to be rejected if negative numbers and IDs to be accepted if positive numbers. Null value rejects Id = 0 and accepts all others.</param>
     public bool CanStartLog(string name, List<int> canMsgSel)
     {
-      handle = 0;
       // Only one logging session can exist. A second start returns false without opening a
-      // channel, and the handle is left at 0.
+      // channel, and the running session keeps its handle for CanStopLog.
       if (canLoggingThread != null) // can only run one channel at a time
       {
         return false;
       }
+      handle = 0;
       // Init and open happen on every start, so each session gets its own handle. CanStopLog
       // closes that handle.
       SimCan.CanInit();
