@@ -127,8 +127,8 @@ namespace TCSimCan
       // A null list passes null through to the library, which means no selection array. An empty
       // list passes an empty array instead, which is not the same as null.
       int[] msgSel = canMsgSelList != null ? canMsgSelList.ToArray() : null;
-      // The received length and the drop count go into locals and are thrown away. msg is a
-      // by-value parameter, so the caller's CanMsg never sees the data.
+      // CanMsg is a class, so the caller's msg is filled in place, its length included. The
+      // length copy and the drop count go into locals and are thrown away.
       int result = SimCan.CanReceive(handle, ref msg, ref maxdatalength, msgSel, FrameType.StandardFrame, ref dropencounter, milliseconds);
       return result;
     }
