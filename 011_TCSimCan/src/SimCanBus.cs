@@ -460,6 +460,8 @@ namespace TCSimCan
           }
         }
       }
+      // The session is over, so its handle on the named semaphore is released.
+      runningSemaphore.Close();
     }
   }
 }
