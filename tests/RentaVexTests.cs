@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using RentaVex;
 using Xunit;
 
@@ -41,6 +43,69 @@ namespace Tests
             Assert.Contains(" Name: " + "tests.log.one".PadRight(35) + "Value: 11", lines);
             Assert.Contains(" Name: " + "tests.log.two".PadRight(35) + "Value: 22", lines);
             Assert.Contains(" Name: " + "tests.logsel".PadRight(35) + "Value: 33", lines);
+        }
+
+        [Fact]
+        public void IoLogExclLeavesOutTheSelectedPorts()
+        {
+            SimIo simIo = new SimIo();
+            simIo.IoWrite(simIo.IoConnect("tests.excl.kept"), 1);
+            simIo.IoWrite(simIo.IoConnect("tests.excl.left"), 2);
+            string path = Path.GetTempFileName();
+
+            simIo.IoLogExcl(path, "", new List<string> { "tests.excl.left" });
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Contains(" Name: " + "tests.excl.kept".PadRight(35) + "Value: 1", lines);
+            Assert.DoesNotContain(lines, line => line.Contains("tests.excl.left"));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void IoLogsWriteAPortSmallerThanFourBytes(bool exclusive)
+        {
+            SimIo simIo = new SimIo();
+            List<byte> data = simIo.NewDataList;
+            data.Add(7);
+            simIo.IoWriteSpecSize(simIo.IoConnectSpecSize("tests.tiny", 1), data, 1);
+            string path = Path.GetTempFileName();
+
+            if (exclusive)
+                simIo.IoLogExcl(path, "", simIo.NewIoPortSel);
+            else
+                simIo.IoLogIncl(path, "tests.tiny", simIo.NewIoPortSel);
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Contains(" Name: " + "tests.tiny".PadRight(35) + "Value: 7", lines);
+        }
+
+        [Fact]
+        public void TimeLogReadsEachSelectedPortWithItsOwnSize()
+        {
+            SimIo simIo = new SimIo();
+            simIo.IoWrite(simIo.IoConnect("tests.timelog.value"), 1 << 24);
+            simIo.IoConnectSpecSize("tests.timelog.tiny", 1);
+            // The log numbers its connections from 0: the value port is selected until one of its
+            // connections has the number of the one-byte port's entry.
+            int tiny = 0;
+            while (tiny < simIo.IoGetNumEntries() && simIo.IoGetNameInfo(tiny) != "tests.timelog.tiny")
+                tiny++;
+            List<string> sel = simIo.NewIoPortSel;
+            sel.AddRange(Enumerable.Repeat("tests.timelog.value", tiny + 1));
+            string path = Path.GetTempFileName();
+
+            simIo.IoStartTimeLog(path, sel, false);
+            Thread.Sleep(200);
+            simIo.IoStopTimeLog();
+            Thread.Sleep(200);
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Equal(tiny + 1, lines.Length);
+            Assert.All(lines, line => Assert.EndsWith("Value: 16777216", line));
         }
     }
 }

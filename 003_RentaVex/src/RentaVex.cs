@@ -332,16 +332,10 @@ namespace RentaVex
             List<IoInfo> exclPorts = new List<IoInfo>();
             foreach (IoInfo info in ioPorts)
             {
-                // A selected port is still logged when its name contains nameId. An empty nameId
-                // matches every name, so the selection then excludes nothing.
+                // A selected port is never logged, whatever its name; nameId plays no part here.
                 if (!ioPortSel.Contains(info.name))
                 {
                     exclPorts.Add(info);
-                }
-                else
-                {
-                    if (info.name.Contains(nameId))
-                        exclPorts.Add(info);
                 }
             }
             ioPorts = exclPorts;
@@ -355,11 +349,12 @@ namespace RentaVex
                     // A new handle is opened for each logged port and never stored in handleArr,
                     // so the index-based methods cannot use it.
                     IOHandle handle = simIoPort.IoConnect(ioPorts[i].name, ioPorts[i].size);
-                    byte[] data = new byte[ioPorts[i].size];
+                    // At least four bytes, so that a smaller port reads as an Int32 with zeros above
+                    // its own bytes.
+                    byte[] data = new byte[Math.Max(ioPorts[i].size, 4)];
                     simIoPort.IoRead(handle, ref data, ioPorts[i].size);
 
-                    // Only the first four bytes are written as an Int32. A port with a size below
-                    // 4 makes ToInt32 throw.
+                    // Only the first four bytes are written as an Int32.
                     logFile.WriteLine(" Name: {0}Value: {1}", ioPorts[i].name.PadRight(35), BitConverter.ToInt32(data, 0));
                     
                 }
@@ -404,7 +399,7 @@ namespace RentaVex
                 for (int i = 0; i < ioPorts.Count; ++i)
                 {
                     IOHandle handle = simIoPort.IoConnect(ioPorts[i].name, ioPorts[i].size);
-                    byte[] data = new byte[ioPorts[i].size];
+                    byte[] data = new byte[Math.Max(ioPorts[i].size, 4)];
                     simIoPort.IoRead(handle, ref data, ioPorts[i].size);
 
                     logFile.WriteLine(" Name: {0}Value: {1}", ioPorts[i].name.PadRight(35), BitConverter.ToInt32(data, 0));
@@ -441,8 +436,9 @@ namespace RentaVex
         /// </summary>
         public void IoStartTimeLog(String filePath,List<String> ioPortSel, bool logTime)
         {
-            // Each start replaces logIo. A thread that was started earlier keeps running with its
-            // own flag, and IoStopTimeLog can no longer reach it.
+            // Each start replaces logIo, so a log that is still running is told to stop first.
+            if (logIo != null)
+                logIo.Log = false;
             logIo = new LogIo(ioPortSel, filePath, logTime);
             logIo.Log = true;
             // The thread is started and not kept, so nothing here waits for it to finish or tells
@@ -515,8 +511,15 @@ namespace RentaVex
         {
             List<Int32> sizes = new List<Int32>();
 
+            // IoGetSizeInfo takes a port entry index, not a handle index, so each selected
+            // port's entry is found by its name.
             for (int i = 0; i < numOfPorts; ++i)
-                sizes.Add(simIo.IoGetSizeInfo(handles[i]));
+                for (int entry = 0; entry < simIo.IoGetNumEntries(); ++entry)
+                    if (simIo.IoGetNameInfo(entry) == ioPortSel[i])
+                    {
+                        sizes.Add(simIo.IoGetSizeInfo(entry));
+                        break;
+                    }
             
             return sizes;
         }
@@ -529,7 +532,12 @@ namespace RentaVex
             List<byte[]> data = new List<byte[]>();
 
             for (int i = 0; i < numOfPorts; ++i)
-                data.Add(simIo.IoReadSpecSize(handle[i], size[i]));
+            {
+                // A port smaller than four bytes is padded with zeros, so it reads as an Int32.
+                byte[] value = simIo.IoReadSpecSize(handle[i], size[i]);
+                Array.Resize(ref value, Math.Max(size[i], 4));
+                data.Add(value);
+            }
             
             return data;
         }
@@ -542,9 +550,6 @@ namespace RentaVex
             {
                 // Connect to all io in the simulation
                 List<Int32> handles = IoConnect();
-                // The handle indices from IoConnect are passed to IoGetSizeInfo, which takes a
-                // port entry index. The two match only when they happen to number the ports the
-                // same way.
                 List<Int32> sizes = IoGetSizeInfo(handles);
                 // Read the current values of the io interfaces in the simulation.
                 List<byte[]> oldValues = IoReadSpecSize(handles, sizes);

@@ -127,8 +127,8 @@ namespace TCSimCan
       // A null list passes null through to the library, which means no selection array. An empty
       // list passes an empty array instead, which is not the same as null.
       int[] msgSel = canMsgSelList != null ? canMsgSelList.ToArray() : null;
-      // The received length and the drop count go into locals and are thrown away. msg is a
-      // by-value parameter, so the caller's CanMsg never sees the data.
+      // CanMsg is a class, so the caller's msg is filled in place, its length included. The
+      // length copy and the drop count go into locals and are thrown away.
       int result = SimCan.CanReceive(handle, ref msg, ref maxdatalength, msgSel, FrameType.StandardFrame, ref dropencounter, milliseconds);
       return result;
     }
@@ -166,13 +166,13 @@ namespace TCSimCan
     /// <param name="canMsgSel">IDs to be rejected if negative numbers and IDs to be accepted if positive numbers. Null value rejects Id = 0 and accepts all others.</param>
     public bool CanStartLog(string name, List<int> canMsgSel)
     {
-      handle = 0;
       // Only one logging session can exist. A second start returns false without opening a
-      // channel, and the handle is left at 0.
+      // channel, and the running session keeps its handle for CanStopLog.
       if (canLoggingThread != null) // can only run one channel at a time
       {
         return false;
       }
+      handle = 0;
       // Init and open happen on every start, so each session gets its own handle. CanStopLog
       // closes that handle.
       SimCan.CanInit();
@@ -460,6 +460,8 @@ namespace TCSimCan
           }
         }
       }
+      // The session is over, so its handle on the named semaphore is released.
+      runningSemaphore.Close();
     }
   }
 }
