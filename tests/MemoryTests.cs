@@ -47,6 +47,12 @@ namespace Tests
             Assert.False(mem.SimMemoryWrite(h, 1024, new List<byte> { 1 }, 1));
             Assert.True(mem.SimMemoryRead(h, 1016, 8));
             Assert.False(lib.SimMemoryGetLastError(h));
+            Assert.Equal(0u, mem.SimMemoryGetBlockIndex(h, 100));
+            Assert.True(mem.OpStatus);
+            mem.SimMemoryGetBlockIndex(h, 1024);
+            Assert.False(mem.OpStatus);
+            mem.SimMemoryGetBlockAddress(h, 3);
+            Assert.False(mem.OpStatus);
             mem.SimMemoryClose(h);
             Assert.False(mem.SimMemoryGetMemModuleInfo(file + ".missing"));
         }

@@ -24,6 +24,11 @@ namespace TCSimMem
         public string MemName => memName;
         public uint MemSize => memSize;
         public uint MemBlockCount => memBlockCount;
+        /// <summary>
+        /// The library status of the last call other than SimMemoryOpen. The block getters return 0
+        /// on failure, which only this tells apart from block 0 or address 0.
+        /// </summary>
+        public bool OpStatus => opStatus;
         Briberix.CaldaRex.SimMemory simMemory;
         public SimMem()
         {
@@ -45,8 +50,7 @@ namespace TCSimMem
             return opStatus;
         }
         /// <summary>
-        /// The library status lands only in a private field here; a failed lookup returns 0, which
-        /// cannot be told apart from block index 0.
+        /// A failed lookup returns 0, as block index 0 does; OpStatus is false then.
         /// </summary>
         public UInt32 SimMemoryGetBlockIndex(int memHandle, UInt32 memAddress)
         {
@@ -56,7 +60,7 @@ namespace TCSimMem
         }
         /// <summary>
         /// Size and address come from the same block-info call; on failure each getter returns 0
-        /// with no status exposed.
+        /// and OpStatus is false.
         /// </summary>
         public UInt32 SimMemoryGetBlockSize(int memHandle, UInt32 blockIndex)
         {
