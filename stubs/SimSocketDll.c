@@ -41,7 +41,7 @@ enum {
 
 typedef struct { uint16_t family, port; uint32_t addr; uint8_t zero[8]; } SimAddr; /* wrapper's sockaddr */
 typedef struct { uint32_t count; intptr_t fd[SETSIZE]; } SimFdSet;                 /* sim_fd_set */
-typedef struct { int64_t sec, usec; } SimTimeval;                                 /* timeval */
+typedef struct { int32_t sec, usec; } SimTimeval;                                 /* timeval (Winsock: two 32-bit longs) */
 typedef struct { char *name; char **aliases; int16_t type, length; intptr_t *list; } Hostent;
 
 typedef struct { int used, type; uint8_t net; uint32_t addr; } Sock; /* addr: own simulated address */

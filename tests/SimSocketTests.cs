@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -66,6 +67,9 @@ namespace Tests
             using (SimSocket a = Udp(204, HostA, 47104), b = Udp(204, HostB, 47105))
             {
                 Assert.False(b.Poll(0, SimSocket.SelectMode.SelectRead));
+                Stopwatch waited = Stopwatch.StartNew();
+                Assert.False(b.Poll(500000, SimSocket.SelectMode.SelectRead));
+                Assert.InRange(waited.ElapsedMilliseconds, 450, 5000);
                 a.SendTo(HostB, 47105, new byte[] { 1 });
                 Assert.True(b.Poll(1000000, SimSocket.SelectMode.SelectRead));
                 Assert.True(b.Poll(0, SimSocket.SelectMode.SelectWrite));

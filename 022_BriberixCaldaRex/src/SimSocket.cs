@@ -176,11 +176,11 @@ namespace Briberix.CaldaRex
 			}
 
 			/// <summary>
-			/// Both fields are 64-bit C# longs, and they are marshalled at that width.
+			/// Both fields are 32-bit, as the native timeval's longs are.
 			/// </summary>
 			struct timeval {
-				public long tv_sec;
-				public long tv_usec;
+				public int tv_sec;
+				public int tv_usec;
 			};
 
 		#endregion data structures
@@ -1139,8 +1139,8 @@ namespace Briberix.CaldaRex
 
 			// The timeout is split into seconds and microseconds: 2,500,000 µs gives tv_sec 2 and
 			// tv_usec 500,000.
-			time.tv_sec = microSeconds / (long)1000000;
-			time.tv_usec = microSeconds % (long)1000000;			
+			time.tv_sec = microSeconds / 1000000;
+			time.tv_usec = microSeconds % 1000000;			
 
 			int error;
 
