@@ -324,7 +324,7 @@ namespace Briberix.CaldaRex
                         while (curAdrd != IntPtr.Zero)
                         {
                             //Convert the retrieved int pointer to an IP address instance
-                            IPAddress ip = new IPAddress(BitConverter.GetBytes(curAdrd.ToInt32()));
+                            IPAddress ip = new IPAddress(BitConverter.GetBytes((int)curAdrd.ToInt64()));
                             //Add the IP address to a list
                             localIPAddresses.Add(ip);
                             //Increment the adress pointer container by the size of IntPtr to point to the next element
@@ -425,7 +425,7 @@ namespace Briberix.CaldaRex
                         while (curAdrd != IntPtr.Zero)
                         {
                             //Convert the retrieved int pointer to an IP address instance
-                            IPAddress ip = new IPAddress(BitConverter.GetBytes(curAdrd.ToInt32()));
+                            IPAddress ip = new IPAddress(BitConverter.GetBytes((int)curAdrd.ToInt64()));
                             //Add the IP address to a list
                             localIPAddresses.Add(ip);
                             //Increment the adress pointer container by the size of IntPtr to point to the next element
