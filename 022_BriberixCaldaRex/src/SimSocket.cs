@@ -342,6 +342,8 @@ namespace Briberix.CaldaRex
 					if ( returnValue != SimSocket.SOCKET_ERROR)
 					{
 						m_hSocket = (System.IntPtr)(-1);
+						if (bDisposing)
+							GC.SuppressFinalize(this);
 						return;
 					}
 				}
@@ -361,9 +363,10 @@ namespace Briberix.CaldaRex
 					System.Console.WriteLine( exception.ToString() );
 				}	
 			}
-			if (bDisposing) 
+			if (bDisposing && m_hSocket == (System.IntPtr)(-1)) 
 			{
-				// Only the explicit Dispose path suppresses finalization.
+				// Only the explicit Dispose path suppresses finalization, and only once the handle
+				// is closed.
 				GC.SuppressFinalize(this);
 			}
 		}
