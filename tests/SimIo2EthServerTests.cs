@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using SimIo2EthServer;
@@ -48,6 +50,52 @@ namespace Tests
                     Assert.False(IotoolTests.Get<Button>(form, "StartServerButton").Enabled);
 
                     SimCanConfiguratorTests.Answering(() => IotoolTests.Get<Button>(form, "ExitButton").PerformClick(), "Yes");
+                    Assert.False(form.Visible);
+                }
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(AppKey, false);
+            }
+        }
+
+        [Fact]
+        public void ExitWhileAClientKeepsSendingStopsTheServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            try
+            {
+                using (var form = new SimIo2EthServerForm())
+                using (var client = new TcpClient())
+                {
+                    form.Show();
+                    IotoolTests.Get<NumericUpDown>(form, "PortNumericUpDown").Value = port;
+                    IotoolTests.Get<Button>(form, "StartServerButton").PerformClick();
+                    TextBox log = IotoolTests.Get<TextBox>(form, "LogTextBox");
+                    IotoolTests.Pump(() => log.Text.Contains("started"));
+                    client.Connect("127.0.0.1", port);
+                    bool sending = true;
+                    var sender = new Thread(() =>
+                    {
+                        byte[] data = Encoding.ASCII.GetBytes("tick\n");
+                        while (sending && client.Client.Poll(20000, SelectMode.SelectError) == false)
+                            client.Client.Send(data);
+                    });
+                    sender.Start();
+                    IotoolTests.Pump(() => log.Text.Contains("tick"));
+
+                    // A close still waiting for the server thread after 5 s is interrupted, so that
+                    // the test fails instead of hanging.
+                    Thread ui = Thread.CurrentThread;
+                    Stopwatch closing = Stopwatch.StartNew();
+                    using (new System.Threading.Timer(_ => ui.Interrupt(), null, 5000, Timeout.Infinite))
+                        SimCanConfiguratorTests.Answering(() => IotoolTests.Get<Button>(form, "ExitButton").PerformClick(), "Yes");
+                    Assert.InRange(closing.ElapsedMilliseconds, 0, 4999);
+                    sending = false;
+                    sender.Join();
                     Assert.False(form.Visible);
                 }
             }

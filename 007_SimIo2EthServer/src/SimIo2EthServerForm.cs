@@ -119,8 +119,11 @@ namespace SimIo2EthServer {
             if(_serverThread.IsAlive) {
                 if(MessageBox.Show(null, "The server will shut down if you exit, are you sure?", "Exit", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) {
                     _isRunning = false;
-                    // Waits for the loop to end before the log callback is removed.
-                    _serverThread.Join();
+                    // Waits for the loop to end before the log callback is removed, handling the
+                    // server thread's pending log calls meanwhile, as it waits in Invoke for them.
+                    while(!_serverThread.Join(100)) {
+                        Application.DoEvents();
+                    }
                     _simIO2Eth.UnregisterLogCallback();
                     WriteToRegistry(ApplicationRegistryLocation, "Port", Convert.ToUInt16(PortNumericUpDown.Value));
                     UptimeTimer.Stop();
