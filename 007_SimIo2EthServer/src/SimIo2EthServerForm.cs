@@ -39,6 +39,9 @@ namespace SimIo2EthServer {
                     SimIo2EthServerForm_Resize(this, new EventArgs());
                     break;
                 case "/start":
+                    // The window handle must exist before the server thread logs, or the log
+                    // callback cannot tell that it runs on another thread.
+                    CreateHandle();
                     StartServerButton_Click(this, new EventArgs());
                     break;
                 default:
