@@ -73,10 +73,11 @@ namespace SimIo2EthServer {
         }
 
         private void DeleteFromRegistry(String subkey, String name) {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, true);
-            if(registryKey != null) {
-                // Passing false means a missing value is ignored instead of throwing.
-                registryKey.DeleteValue(name, false);
+            using(RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, true)) {
+                if(registryKey != null) {
+                    // Passing false means a missing value is ignored instead of throwing.
+                    registryKey.DeleteValue(name, false);
+                }
             }
         }
 
@@ -93,18 +94,20 @@ namespace SimIo2EthServer {
         }
 
         private Object ReadFromRegistry(String subkey, String name, Object defaultValue) {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey);
-            if(registryKey != null) {
-                return registryKey.GetValue(name, defaultValue);
-            } else {
-                return defaultValue;
+            using(RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey)) {
+                if(registryKey != null) {
+                    return registryKey.GetValue(name, defaultValue);
+                } else {
+                    return defaultValue;
+                }
             }
         }
 
         private void WriteToRegistry(String subkey, String name, Object value) {
-            RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(subkey);
-            if(registryKey != null) {
-                registryKey.SetValue(name, value);
+            using(RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(subkey)) {
+                if(registryKey != null) {
+                    registryKey.SetValue(name, value);
+                }
             }
         }
 
