@@ -225,6 +225,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ApplyAddsEachFilledFieldThatTheConfigurationLacks()
+        {
+            File.WriteAllText(file, TwoNets.Replace("<ATTRIBUTE name=\"name\" value=\"7\" type=\"string\" />", ""));
+            Form1 form = Start();
+            Select(form, 1, 0);
+            Get<TextBox>(form, "deviceNameTextbox").Text = "5";
+            Click(form, "modifyConfigButton");
+            Click(form, "saveButton", "Save", "OK");
+            Assert.Equal("5", Attribute(file, "BELRILORCanInterface.dll", "name"));
+            Assert.Equal("250", Attribute(file, "BELRILORCanInterface.dll", "timeout"));
+        }
+
+        [Fact]
         public void NetAddedAfterAFailedOpenTakesItsTablesFromTheSchema()
         {
             Form1 form = Start();

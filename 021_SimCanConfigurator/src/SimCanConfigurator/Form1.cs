@@ -1427,7 +1427,6 @@ namespace SimCanConfigurator
                                     dataRow["value"] = deviceNameTextbox.Text;
                                     dataRow["type"] = "string";
                                     dataRow["DEVICE_Id"] = deviceNum;
-                                    table.Rows.Add(dataRow);
 
                                     dataRow["name"] = "name";
                                     string deviceAlias = m_currentCanNet.ToString();
@@ -1437,7 +1436,8 @@ namespace SimCanConfigurator
                                             deviceAlias = "SIM";
                                             break;
                                         case BELRILORCanInterfaceStrGUI:
-                                            // Already defined. Don't redefine.
+                                            // BELRILOR keeps the name typed by the user.
+                                            deviceAlias = deviceNameTextbox.Text;
                                             break;
                                         case TraceCanInterfaceStrGUI:
                                             deviceAlias = "TRACE";
