@@ -60,8 +60,8 @@ namespace Tests
         // Runs the action while answering each modal box or file dialog it opens with the first
         // button whose text is in answers, as a person would. The click is posted, so that a box it
         // opens in turn is answered too; a box left unanswered for 5 s is closed, so that the test
-        // fails instead of hanging.
-        internal static void Answering(Action action, params string[] answers)
+        // fails instead of hanging. Returns the number of boxes answered.
+        internal static int Answering(Action action, params string[] answers)
         {
             HashSet<Form> answered = new HashSet<Form>();
             int ticks = 0;
@@ -79,6 +79,7 @@ namespace Tests
             timer.Start();
             try { action(); }
             finally { timer.Dispose(); }
+            return answered.Count;
         }
 
         private static void Click(Form form, string button, params string[] answers)
@@ -235,6 +236,20 @@ namespace Tests
             Click(form, "saveButton", "Save", "OK");
             Assert.Equal("5", Attribute(file, "BELRILORCanInterface.dll", "name"));
             Assert.Equal("250", Attribute(file, "BELRILORCanInterface.dll", "timeout"));
+        }
+
+        [Fact]
+        public void ApplyWithANonNumericBaudrateSaysSoAndKeepsTheConfiguration()
+        {
+            File.WriteAllText(file, TwoNets);
+            Form1 form = Start();
+            Select(form, 1, 0);
+            Get<ComboBox>(form, "CallbackComboBox").Text = "sporadic";
+            Get<ComboBox>(form, "BaudrateComboBox").Text = "fast";
+            Assert.Equal(1, Answering(() => Get<Button>(form, "modifyConfigButton").PerformClick(), "OK"));
+            Click(form, "saveButton", "Save", "OK");
+            Assert.Equal("periodic", Attribute(file, "BELRILORCanInterface.dll", "callback"));
+            Assert.Equal("500000", Attribute(file, "BELRILORCanInterface.dll", "baudrate"));
         }
 
         [Fact]

@@ -972,6 +972,9 @@ namespace SimCanConfigurator
 
             try
             {
+                // Changes made before this Apply, such as a net just added, are committed first,
+                // so that a failure below undoes only this edit.
+                SimCanDataSet.AcceptChanges();
 
                 int CANId = GetCurrentCANId();
                 int net = m_currentCanNet;
@@ -1311,9 +1314,8 @@ namespace SimCanConfigurator
                                         {
                                             // int.Parse throws on non-numeric text, here and in
                                             // the timeout, rtr, rrq and board cases. The catch at
-                                            // the end of the method swallows it, so rows already
-                                            // updated in this loop keep their new values and the
-                                            // removals and inserts below are skipped.
+                                            // the end of the method undoes the whole edit and
+                                            // reports it.
                                             row["value"] = int.Parse(BaudrateComboBox.Text);
                                         }
                                         break;
@@ -1542,13 +1544,14 @@ namespace SimCanConfigurator
                 }
 
             }
-            catch(Exception)
+            catch(Exception ex)
             {
-            
+                // A failed edit, e.g. a baudrate that is not a number, is undone and reported.
+                SimCanDataSet.RejectChanges();
+                MessageBox.Show("The configuration was not applied: " + ex.Message, "Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
 
-            // AcceptChanges runs even after a swallowed exception, committing whatever part of the
-            // edit was applied.
+            // After a failure RejectChanges has undone the edit, so nothing of it is committed here.
             SimCanDataSet.AcceptChanges();
 
             // Update the treeview
