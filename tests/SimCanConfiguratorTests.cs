@@ -226,6 +226,17 @@ namespace Tests
         }
 
         [Fact]
+        public void NetAddedToAFileWithAGapInItsNetNumbersGetsAFreeNumber()
+        {
+            File.WriteAllText(file, TwoNets.Replace("net=\"2\"", "net=\"3\""));
+            Form1 form = Start();
+            Click(form, "AddNetButton");
+            Click(form, "modifyConfigButton");
+            Click(form, "saveButton", "Save", "OK");
+            Assert.Equal("1 standard[SimCanInterface.dll] 3 extended[BELRILORCanInterface.dll] 4 standard[SimCanInterface.dll]", Nets(file));
+        }
+
+        [Fact]
         public void ApplyAddsEachFilledFieldThatTheConfigurationLacks()
         {
             File.WriteAllText(file, TwoNets.Replace("<ATTRIBUTE name=\"name\" value=\"7\" type=\"string\" />", ""));

@@ -656,6 +656,11 @@ namespace SimCanConfigurator
             // If all the values in the list are used, grab the next unused index
             if (!bNewNet)
                 newValue = canList.Count;
+
+            // Net numbers need not follow the ids, e.g. nets 1 and 3 read from a file have ids 0
+            // and 1; an id whose net number (id + 1) is taken moves on to the next free one.
+            while (canList.Contains(newValue) || canTable.Select("net = '" + (newValue + 1) + "'").Length > 0)
+                newValue++;
             
             // Add a new net to the specified dataset and then update the related data
             DataRow addRow = canTable.NewRow();
