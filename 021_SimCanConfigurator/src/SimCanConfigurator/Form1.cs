@@ -714,10 +714,10 @@ namespace SimCanConfigurator
             {
                 // WriteXml without a mode writes the data without the schema.
                 SimCanDataSet.WriteXml(saveFileDialog1.FileName);
-            }
 
-            toolStripStatusLabel1.ForeColor = Color.Black;
-            toolStripStatusLabel1.Text = saveFileDialog1.FileName;
+                toolStripStatusLabel1.ForeColor = Color.Black;
+                toolStripStatusLabel1.Text = saveFileDialog1.FileName;
+            }
         }
 
 
