@@ -2107,8 +2107,8 @@ namespace SimCanConfigurator
         {
             CanDevices current = GetCurrentConfig();
 
-            // Only three different devices currently
-            if (current.Count() == 3)
+            // Every interface is in use already
+            if (current.Count() == m_CanDevicesDLL.Length)
             {
                 // Pop-up message
                 MessageBox.Show("Can't add more configurations for the selected net", "Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
