@@ -2418,6 +2418,7 @@ namespace SimCanConfigurator
 
             // GetValue supplies the same default when the key exists but has no Baudrate value.
             string valueData = pk.GetValue("Baudrate", "125000").ToString();
+            pk.Close();
 
             return valueData;
         }
@@ -2443,6 +2444,7 @@ namespace SimCanConfigurator
             }
 
             string valueData = pk.GetValue("Mode", "Standard, Extended").ToString();
+            pk.Close();
 
             return valueData;
         }
