@@ -176,13 +176,15 @@ namespace SimCanConfigurator
                         baudrateComboBox.SelectedItem = attr.value;
                         break;
                     case "board":
-                        cmbxBoard.SelectedItem = attr.value;
+                        // The items are adapters; the stored Id selects through ValueMember.
+                        cmbxBoard.SelectedValue = attr.value;
                         break;
                     case "callback":
                         callbackComboBox.SelectedItem = attr.value;
                         break;
                     case "name":
-                        cmbxChannel.SelectedItem = attr.value;
+                        // The channel is stored by position, as Bind binds it.
+                        cmbxChannel.SelectedIndex = int.Parse(attr.value);
                         break;
                     case "rrq":
                         rrqCheckBox.Checked = attr.value == "1" ? true : false;

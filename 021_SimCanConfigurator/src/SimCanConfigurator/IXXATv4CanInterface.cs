@@ -190,13 +190,15 @@ namespace SimCanConfigurator
                         baudrateComboBox.SelectedItem = attribute.value;
                         break;
                     case "board":
-                        cmbxBoard.SelectedItem = attribute.value;
+                        // The items are adapters; the stored Id selects through ValueMember.
+                        cmbxBoard.SelectedValue = attribute.value;
                         break;
                     case "callback":
                         callbackComboBox.SelectedItem = attribute.value;
                         break;
                     case "name":
-                        cmbxChannel.SelectedItem = attribute.value;
+                        // The channel is stored by position, as Bind binds it.
+                        cmbxChannel.SelectedIndex = int.Parse(attribute.value);
                         break;
                     case "rrq":
                         rrqCheckBox.Checked = (attribute.value == "1") ? true : false;
