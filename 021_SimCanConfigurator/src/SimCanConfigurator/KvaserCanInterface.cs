@@ -56,7 +56,7 @@ namespace SimCanConfigurator
             // If no board is connected, do not save to XML bindings since they are faulty and temporary
             if (Kvaser.kvaserAdapters[0].Name == "No Adapter Attached")
             {
-                cmbxBoard.SelectedItem = 0;
+                cmbxBoard.SelectedIndex = 0;
                 cmbxChannel.SelectedIndex = 0;
 
                 return;
@@ -178,13 +178,15 @@ namespace SimCanConfigurator
                         cmbxBaudrate.SelectedItem = attr.value;
                         break;
                     case "board":
-                        cmbxBoard.SelectedItem = attr.value;
+                        // The items are adapters; the stored Id selects through ValueMember.
+                        cmbxBoard.SelectedValue = attr.value;
                         break;
                     case "callback":
                         cmbxCallback.SelectedItem = attr.value;
                         break;
                     case "name":
-                        cmbxChannel.SelectedItem = attr.value;
+                        // The channel is stored by position, as Bind binds it.
+                        cmbxChannel.SelectedIndex = int.Parse(attr.value);
                         break;
                     case "rrq":
                         // Only "1" checks the box. Any other value, including an empty one, leaves
@@ -240,8 +242,8 @@ namespace SimCanConfigurator
 
         public void updateKvaserInterface()
         {
-            cmbxBoard.SelectedItem = 0;
-            cmbxChannel.SelectedItem = 0;
+            cmbxBoard.SelectedIndex = 0;
+            cmbxChannel.SelectedIndex = 0;
         }
 
         private void cmbxBoard_SelectionChangeCommitted(object sender, EventArgs e)
