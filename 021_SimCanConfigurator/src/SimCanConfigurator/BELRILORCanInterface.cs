@@ -181,6 +181,8 @@ namespace SimCanConfigurator
                         break;
                     case "callback":
                         callbackComboBox.SelectedItem = attr.value;
+                        // The poll interval is editable only for periodic callback.
+                        timeoutComboBox.Enabled = attr.value == "periodic";
                         break;
                     case "name":
                         // The channel is stored by position, as Bind binds it.

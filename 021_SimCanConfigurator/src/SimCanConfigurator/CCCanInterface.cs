@@ -150,6 +150,8 @@ namespace SimCanConfigurator
 
                     case "callback":
                         callbackComboBox.SelectedItem = attribute.value;
+                        // The poll interval is editable only for periodic callback.
+                        timeoutComboBox.Enabled = attribute.value == "periodic";
                         break;
 
                     case "name":

@@ -195,6 +195,8 @@ namespace SimCanConfigurator
                         break;
                     case "callback":
                         callbackComboBox.SelectedItem = attribute.value;
+                        // The poll interval is editable only for periodic callback.
+                        timeoutComboBox.Enabled = attribute.value == "periodic";
                         break;
                     case "name":
                         // The channel is stored by position, as Bind binds it.
