@@ -39,6 +39,9 @@ namespace SimIo2EthServer {
                     SimIo2EthServerForm_Resize(this, new EventArgs());
                     break;
                 case "/start":
+                    // The window handle must exist before the server thread logs, or the log
+                    // callback cannot tell that it runs on another thread.
+                    CreateHandle();
                     StartServerButton_Click(this, new EventArgs());
                     break;
                 default:
@@ -70,10 +73,11 @@ namespace SimIo2EthServer {
         }
 
         private void DeleteFromRegistry(String subkey, String name) {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, true);
-            if(registryKey != null) {
-                // Passing false means a missing value is ignored instead of throwing.
-                registryKey.DeleteValue(name, false);
+            using(RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey, true)) {
+                if(registryKey != null) {
+                    // Passing false means a missing value is ignored instead of throwing.
+                    registryKey.DeleteValue(name, false);
+                }
             }
         }
 
@@ -90,18 +94,20 @@ namespace SimIo2EthServer {
         }
 
         private Object ReadFromRegistry(String subkey, String name, Object defaultValue) {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey);
-            if(registryKey != null) {
-                return registryKey.GetValue(name, defaultValue);
-            } else {
-                return defaultValue;
+            using(RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(subkey)) {
+                if(registryKey != null) {
+                    return registryKey.GetValue(name, defaultValue);
+                } else {
+                    return defaultValue;
+                }
             }
         }
 
         private void WriteToRegistry(String subkey, String name, Object value) {
-            RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(subkey);
-            if(registryKey != null) {
-                registryKey.SetValue(name, value);
+            using(RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(subkey)) {
+                if(registryKey != null) {
+                    registryKey.SetValue(name, value);
+                }
             }
         }
 
@@ -119,8 +125,11 @@ namespace SimIo2EthServer {
             if(_serverThread.IsAlive) {
                 if(MessageBox.Show(null, "The server will shut down if you exit, are you sure?", "Exit", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) {
                     _isRunning = false;
-                    // Waits for the loop to end before the log callback is removed.
-                    _serverThread.Join();
+                    // Waits for the loop to end before the log callback is removed, handling the
+                    // server thread's pending log calls meanwhile, as it waits in Invoke for them.
+                    while(!_serverThread.Join(100)) {
+                        Application.DoEvents();
+                    }
                     _simIO2Eth.UnregisterLogCallback();
                     WriteToRegistry(ApplicationRegistryLocation, "Port", Convert.ToUInt16(PortNumericUpDown.Value));
                     UptimeTimer.Stop();

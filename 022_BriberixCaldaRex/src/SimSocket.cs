@@ -176,11 +176,11 @@ namespace Briberix.CaldaRex
 			}
 
 			/// <summary>
-			/// Both fields are 64-bit C# longs, and they are marshalled at that width.
+			/// Both fields are 32-bit, as the native timeval's longs are.
 			/// </summary>
 			struct timeval {
-				public long tv_sec;
-				public long tv_usec;
+				public int tv_sec;
+				public int tv_usec;
 			};
 
 		#endregion data structures
@@ -342,6 +342,8 @@ namespace Briberix.CaldaRex
 					if ( returnValue != SimSocket.SOCKET_ERROR)
 					{
 						m_hSocket = (System.IntPtr)(-1);
+						if (bDisposing)
+							GC.SuppressFinalize(this);
 						return;
 					}
 				}
@@ -361,9 +363,10 @@ namespace Briberix.CaldaRex
 					System.Console.WriteLine( exception.ToString() );
 				}	
 			}
-			if (bDisposing) 
+			if (bDisposing && m_hSocket == (System.IntPtr)(-1)) 
 			{
-				// Only the explicit Dispose path suppresses finalization.
+				// Only the explicit Dispose path suppresses finalization, and only once the handle
+				// is closed.
 				GC.SuppressFinalize(this);
 			}
 		}
@@ -1139,8 +1142,8 @@ namespace Briberix.CaldaRex
 
 			// The timeout is split into seconds and microseconds: 2,500,000 µs gives tv_sec 2 and
 			// tv_usec 500,000.
-			time.tv_sec = microSeconds / (long)1000000;
-			time.tv_usec = microSeconds % (long)1000000;			
+			time.tv_sec = microSeconds / 1000000;
+			time.tv_usec = microSeconds % 1000000;			
 
 			int error;
 

@@ -656,6 +656,11 @@ namespace SimCanConfigurator
             // If all the values in the list are used, grab the next unused index
             if (!bNewNet)
                 newValue = canList.Count;
+
+            // Net numbers need not follow the ids, e.g. nets 1 and 3 read from a file have ids 0
+            // and 1; an id whose net number (id + 1) is taken moves on to the next free one.
+            while (canList.Contains(newValue) || canTable.Select("net = '" + (newValue + 1) + "'").Length > 0)
+                newValue++;
             
             // Add a new net to the specified dataset and then update the related data
             DataRow addRow = canTable.NewRow();
@@ -709,10 +714,10 @@ namespace SimCanConfigurator
             {
                 // WriteXml without a mode writes the data without the schema.
                 SimCanDataSet.WriteXml(saveFileDialog1.FileName);
-            }
 
-            toolStripStatusLabel1.ForeColor = Color.Black;
-            toolStripStatusLabel1.Text = saveFileDialog1.FileName;
+                toolStripStatusLabel1.ForeColor = Color.Black;
+                toolStripStatusLabel1.Text = saveFileDialog1.FileName;
+            }
         }
 
 
@@ -972,6 +977,9 @@ namespace SimCanConfigurator
 
             try
             {
+                // Changes made before this Apply, such as a net just added, are committed first,
+                // so that a failure below undoes only this edit.
+                SimCanDataSet.AcceptChanges();
 
                 int CANId = GetCurrentCANId();
                 int net = m_currentCanNet;
@@ -1311,9 +1319,8 @@ namespace SimCanConfigurator
                                         {
                                             // int.Parse throws on non-numeric text, here and in
                                             // the timeout, rtr, rrq and board cases. The catch at
-                                            // the end of the method swallows it, so rows already
-                                            // updated in this loop keep their new values and the
-                                            // removals and inserts below are skipped.
+                                            // the end of the method undoes the whole edit and
+                                            // reports it.
                                             row["value"] = int.Parse(BaudrateComboBox.Text);
                                         }
                                         break;
@@ -1427,7 +1434,6 @@ namespace SimCanConfigurator
                                     dataRow["value"] = deviceNameTextbox.Text;
                                     dataRow["type"] = "string";
                                     dataRow["DEVICE_Id"] = deviceNum;
-                                    table.Rows.Add(dataRow);
 
                                     dataRow["name"] = "name";
                                     string deviceAlias = m_currentCanNet.ToString();
@@ -1437,7 +1443,8 @@ namespace SimCanConfigurator
                                             deviceAlias = "SIM";
                                             break;
                                         case BELRILORCanInterfaceStrGUI:
-                                            // Already defined. Don't redefine.
+                                            // BELRILOR keeps the name typed by the user.
+                                            deviceAlias = deviceNameTextbox.Text;
                                             break;
                                         case TraceCanInterfaceStrGUI:
                                             deviceAlias = "TRACE";
@@ -1542,13 +1549,14 @@ namespace SimCanConfigurator
                 }
 
             }
-            catch(Exception)
+            catch(Exception ex)
             {
-            
+                // A failed edit, e.g. a baudrate that is not a number, is undone and reported.
+                SimCanDataSet.RejectChanges();
+                MessageBox.Show("The configuration was not applied: " + ex.Message, "Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
 
-            // AcceptChanges runs even after a swallowed exception, committing whatever part of the
-            // edit was applied.
+            // After a failure RejectChanges has undone the edit, so nothing of it is committed here.
             SimCanDataSet.AcceptChanges();
 
             // Update the treeview
@@ -2099,8 +2107,8 @@ namespace SimCanConfigurator
         {
             CanDevices current = GetCurrentConfig();
 
-            // Only three different devices currently
-            if (current.Count() == 3)
+            // Every interface is in use already
+            if (current.Count() == m_CanDevicesDLL.Length)
             {
                 // Pop-up message
                 MessageBox.Show("Can't add more configurations for the selected net", "Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -2410,6 +2418,7 @@ namespace SimCanConfigurator
 
             // GetValue supplies the same default when the key exists but has no Baudrate value.
             string valueData = pk.GetValue("Baudrate", "125000").ToString();
+            pk.Close();
 
             return valueData;
         }
@@ -2435,6 +2444,7 @@ namespace SimCanConfigurator
             }
 
             string valueData = pk.GetValue("Mode", "Standard, Extended").ToString();
+            pk.Close();
 
             return valueData;
         }
