@@ -17,22 +17,31 @@ namespace Tests
         const string AppKey = @"Software\DrasaBex\SimIo2Eth Server";
         const string RunKey = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
-        [Fact]
-        public void StartedServerLogsClientConnectDataAndDisconnectInTheWindow()
+        // Opens the window and starts its server on a free port of this machine with the Start button.
+        private static SimIo2EthServerForm Started(out int port, out TextBox log)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            var form = new SimIo2EthServerForm();
+            form.Show();
+            IotoolTests.Get<NumericUpDown>(form, "PortNumericUpDown").Value = port;
+            IotoolTests.Get<Button>(form, "StartServerButton").PerformClick();
+            TextBox shown = log = IotoolTests.Get<TextBox>(form, "LogTextBox");
+            IotoolTests.Pump(() => shown.Text.Contains("started"));
+            return form;
+        }
+
+        [Fact]
+        public void StartedServerLogsClientConnectDataAndDisconnectInTheWindow()
+        {
+            int port;
+            TextBox log;
             try
             {
-                using (var form = new SimIo2EthServerForm())
+                using (var form = Started(out port, out log))
                 {
-                    form.Show();
-                    IotoolTests.Get<NumericUpDown>(form, "PortNumericUpDown").Value = port;
-                    IotoolTests.Get<Button>(form, "StartServerButton").PerformClick();
-                    TextBox log = IotoolTests.Get<TextBox>(form, "LogTextBox");
-                    IotoolTests.Pump(() => log.Text.Contains("started"));
                     using (var client = new TcpClient("127.0.0.1", port))
                     {
                         byte[] data = Encoding.ASCII.GetBytes("ping 42\n");
@@ -62,20 +71,13 @@ namespace Tests
         [Fact]
         public void ExitWhileAClientKeepsSendingStopsTheServer()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port;
+            TextBox log;
             try
             {
-                using (var form = new SimIo2EthServerForm())
+                using (var form = Started(out port, out log))
                 using (var client = new TcpClient())
                 {
-                    form.Show();
-                    IotoolTests.Get<NumericUpDown>(form, "PortNumericUpDown").Value = port;
-                    IotoolTests.Get<Button>(form, "StartServerButton").PerformClick();
-                    TextBox log = IotoolTests.Get<TextBox>(form, "LogTextBox");
-                    IotoolTests.Pump(() => log.Text.Contains("started"));
                     client.Connect("127.0.0.1", port);
                     bool sending = true;
                     var sender = new Thread(() =>
