@@ -342,9 +342,6 @@ namespace Briberix.CaldaRex
 					if ( returnValue != SimSocket.SOCKET_ERROR)
 					{
 						m_hSocket = (System.IntPtr)(-1);
-						if (bDisposing)
-							GC.SuppressFinalize(this);
-						return;
 					}
 				}
 				catch ( System.DllNotFoundException dllNotFoundException )
