@@ -827,8 +827,8 @@ namespace Iotool {
         /// 2000 ms.
         /// </summary>
         private void ScriptController(object data) {
+            ScriptHolder scripter = (ScriptHolder) data;
             try {
-                ScriptHolder scripter = (ScriptHolder) data;
                 Thread.Sleep(scripter.Offset * 100);
                 ScriptSignalStartEvent startEvent = new ScriptSignalStartEvent(OnScriptSignalStartEvent);
                 // Grid cells may only be touched on the UI thread, so the start and stop updates
@@ -848,9 +848,9 @@ namespace Iotool {
             } catch {
                 MessageBox.Show(Iotool.Properties.Resources.ErrorActiveScript, Iotool.Properties.Resources.ScriptError, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 // A failed row releases its signal and clears its grid row all the same.
-                m_simIoPort.IoToolMasterOverrideDisable(new IOHandle(((ScriptHolder) data).Handle));
+                m_simIoPort.IoToolMasterOverrideDisable(new IOHandle(scripter.Handle));
                 if (IsHandleCreated) {
-                    Invoke(new ScriptSignalStopEvent(OnScriptSignalStopEvent), data, ((ScriptHolder) data).Handle);
+                    Invoke(new ScriptSignalStopEvent(OnScriptSignalStopEvent), data, scripter.Handle);
                 }
             }
             // Every thread counts as exited, failed or not. The one whose exit count reaches the
