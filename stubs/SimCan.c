@@ -1,5 +1,5 @@
 /* Stand-in for the native CAN runtime library SimCan (SimCan.dll), imported by the
- * Briberix.CaldaRex.SimCan wrapper in 011_TCSimCan. Nets by name (CAN1, CAN2, BROADCAST, USBCAN0);
+ * Briberix.CaldaRex.SimCan wrapper in TCSimCan. Nets by name (CAN1, CAN2, BROADCAST, USBCAN0);
  * each open gives a handle. A frame sent on a handle is copied to the queue of every other handle
  * open on that net (a frame sent on BROADCAST to every other open handle); a receive waits up to its
  * timeout for a frame that passes the selection. Statistics and the last time stamp (microseconds

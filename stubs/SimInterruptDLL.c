@@ -1,5 +1,5 @@
 /* Stand-in for the native SimInterruptDLL runtime library (simulated interrupts), used by
- * 010_BriberixCaldaRex/src/SimInterruptCS.cs. Event interrupts have names; timer interrupts run
+ * Briberix/CaldaRex/SimInterrupt/SimInterruptCS.cs. Event interrupts have names; timer interrupts run
  * every period ms, the first time offset ms after they are registered. Handles (1 and up, -1 =
  * failure) live in the calling process. One interrupt thread runs the ISRs, one at a time and
  * outside the lock: an event's ISR runs once when SetEvent sets the event; the event stays set

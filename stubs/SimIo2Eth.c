@@ -1,4 +1,4 @@
-/* Stand-in for the native SimIo2Eth library (SimIo2Eth.dll) that 009's SimIo2EthCS imports.
+/* Stand-in for the native SimIo2Eth library (SimIo2Eth.dll) that SimIo2EthCS imports.
  * StartServer opens a TCP listener on the given port of this machine and returns at once; each
  * Execute waits at most 100 ms, accepts new clients and reads what they send, and reports every
  * connection, disconnection and received text through the registered log callback. An idle

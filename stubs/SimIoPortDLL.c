@@ -1,5 +1,5 @@
 /* Stand-in for SimIoPortDLL, the simulation runtime's IO-port library imported by
- * Briberix.CaldaRex.SimIoPort (006_Briberix). Exports the 32 entry points that class imports.
+ * Briberix.CaldaRex.SimIoPort (Briberix/CaldaRex/SimIoPort). Exports the 32 entry points that class imports.
  *
  * One table of named ports is shared by every process on the machine: the file
  * /dev/shm/SimIoPortDLL is mapped into each process and guarded by a process-shared robust mutex

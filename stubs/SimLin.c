@@ -1,5 +1,5 @@
 /* Stand-in for the native SimLin runtime library (simulated LIN nets), used by both SimLin wrappers
- * in 019_Briberix (Briberix.CaldaRex.SimLin and SimLinCS.SimLin). Open(net name) gives a node handle.
+ * in Briberix/CaldaRex/SimLin (Briberix.CaldaRex.SimLin and SimLinCS.SimLin). Open(net name) gives a node handle.
  * SetData makes a node publish the 8-byte response for an id; a master's header for that id has the
  * publishing node answer, and every node on the net then holds that frame for GetData. A schedule
  * thread sends its entry's header every `delay` ms. Calls return 1 on success and 0 on failure, with

@@ -1,5 +1,5 @@
 /* Stand-in for the native SimMemory runtime library (simulated memory modules), used by
- * 012_BriberixCaldaRex/src/SimMemory.cs and, through it, 016_TCSimMem. A module lives in a file:
+ * Briberix/CaldaRex/SimMemory/SimMemory.cs and, through it, TCSimMem. A module lives in a file:
  * a header (type, name, size, block count), the block sizes, then the module's bytes. Open creates
  * the file (all bytes erased) or opens the existing one with its stored layout; reads and writes
  * go straight to the file, so they persist. Blocks follow one another from address 0.

@@ -1,5 +1,5 @@
 /* Stand-in for the native SimRS485 runtime library (simulated RS485 nets), used by
- * 015_BriberixCaldaRex/src/SimRS485.cs. Open(net name) gives a handle; bytes sent on a handle are
+ * Briberix/CaldaRex/SimRS485/SimRS485.cs. Open(net name) gives a handle; bytes sent on a handle are
  * appended to the receive buffer of every other handle open on the same net. Functions returning
  * int32_t are BOOLs. State lives in the calling process. */
 #include <stdint.h>

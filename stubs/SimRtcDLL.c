@@ -1,5 +1,5 @@
 /* Stand-in for the native SimRtcDLL runtime library (simulated real-time clocks), used by
- * 013_BriberixCaldaRex/src/simrtccs.cs. RtcConnect gives the handle (1 and up) of the clock with
+ * Briberix/CaldaRex/SimRtc/simrtccs.cs. RtcConnect gives the handle (1 and up) of the clock with
  * that name, made on first use at 00-01-01 00:00:00 (the year is kept as two digits). A clock runs
  * from the time set, at its time factor times real time. Each clock has one one-shot timer, counted
  * in clock ms (scaled like the clock, not moved by setting the time); a tick thread checks the timers every granularity ms and calls the callback of

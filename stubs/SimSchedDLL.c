@@ -1,4 +1,4 @@
-/* Stand-in for the native scheduler runtime SimSchedDLL behind SimSchedCS.SimSched (008_SimSchedCS).
+/* Stand-in for the native scheduler runtime SimSchedDLL behind SimSchedCS.SimSched.
  * Simulates one processor in ticks of SetTimerTickDLL milliseconds (1 at first). A task gets a handle
  * (1..MAX_TASKS) and is released start_time + offset ticks after StartSchedulerDLL (or after it was added
  * to a running scheduler), then every period ticks (period 0: once). A released job needs wcet ticks of

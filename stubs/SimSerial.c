@@ -1,5 +1,5 @@
 /* Stand-in for the native SimSerial runtime library (simulated UARTs), used by
- * 004_BriberixCaldaRex/src/SimSerial.cs. A UART is a (module, port) pair, created on first use.
+ * Briberix/CaldaRex/SimSerial/SimSerial.cs. A UART is a (module, port) pair, created on first use.
  * PortConnect links two UARTs both ways: bytes sent on one land in the other's receive buffer.
  * Bytes sent on an unlinked UART are lost on the line. State lives in the calling process. */
 #include <stdint.h>

@@ -1,5 +1,5 @@
 /* Stand-in for the native SimSocket runtime library (SimSocketDll), used by
- * 022_BriberixCaldaRex/src/SimSocket.cs and SimDHCP.cs. Simulated sockets on simulated IP nets are
+ * Briberix/CaldaRex/SimSocket/SimSocket.cs and SimDHCP.cs. Simulated sockets on simulated IP nets are
  * real sockets on this machine's loopback: the simulated address a.b.c.d on net n is 127.n.c.d, with
  * the same port, so hosts on one net are told apart by the last two bytes of their address and hosts
  * in several processes can talk. Each UDP datagram, and each TCP connection once, carries the

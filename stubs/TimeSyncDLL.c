@@ -1,5 +1,5 @@
 /* Stand-in for the native time synchronisation runtime TimeSyncDLL.dll behind Briberix.CaldaRex.TimeSync
- * (017_BriberixCaldaRex). One simulated clock (ns) for the units registered in every process on the machine;
+ * (Briberix/CaldaRex/TimeSync). One simulated clock (ns) for the units registered in every process on the machine;
  * a handle is 1..MAX_UNITS, -1 when none is free. Start puts a unit's target time at the clock; Wait moves it
  * on by addtime and blocks until the clock reaches it. The clock moves to the smallest target among the
  * started units, paced by real time times the speed factor, or at once at full speed. Pause holds the clock,
