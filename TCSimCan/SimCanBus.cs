@@ -87,8 +87,7 @@ namespace TCSimCan
     public int CanOpen(string name)
     {
       SimCan.CanInit();
-      int res = SimCan.CanOpen(name);  //note CaldaRex reqires "USBCAN0" (and not "USBCAN") to open.
-      return res;
+      return SimCan.CanOpen(name);  //note CaldaRex reqires "USBCAN0" (and not "USBCAN") to open.
     }
     /// <summary>
     /// Close a CAN communication channel.
@@ -97,8 +96,7 @@ namespace TCSimCan
     /// <returns>Command completion value.</returns>
     public int CanClose(int handle)
     {
-      int res = SimCan.CanClose(handle);
-      return res;
+      return SimCan.CanClose(handle);
     }
     /// <summary>
     /// Send Can Message.
@@ -129,8 +127,7 @@ namespace TCSimCan
       int[] msgSel = canMsgSelList != null ? canMsgSelList.ToArray() : null;
       // CanMsg is a class, so the caller's msg is filled in place, its length included. The
       // length copy and the drop count go into locals and are thrown away.
-      int result = SimCan.CanReceive(handle, ref msg, ref maxdatalength, msgSel, FrameType.StandardFrame, ref dropencounter, milliseconds);
-      return result;
+      return SimCan.CanReceive(handle, ref msg, ref maxdatalength, msgSel, FrameType.StandardFrame, ref dropencounter, milliseconds);
     }
     /// <summary>
     /// Read current CAN status. 
