@@ -329,12 +329,12 @@ namespace TCSimCan
     /// <summary>
     /// Contructor.
     /// </summary>
-    /// <param name="num">Communication handle.</param>
-    /// <param name="list">Message Selector list.</param>
-    public LogCan(int num, List<int> list)
+    /// <param name="handle">Communication handle.</param>
+    /// <param name="canMsgSel">Message Selector list.</param>
+    public LogCan(int handle, List<int> canMsgSel)
     {
-      handle = num;
-      canMsgSel = list;
+      this.handle = handle;
+      this.canMsgSel = canMsgSel;
       // A named semaphore is shared across processes, so the run flag is guarded machine-wide
       // under this name, not just per instance.
       runningSemaphore = new Semaphore(1, 1, "TCSIMCAN_LOGGING");  // semaphore name avoids conflict with other tcsimlib assemblies.
