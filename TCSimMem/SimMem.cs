@@ -96,18 +96,15 @@ namespace TCSimMem
             uint[] blockSize =  memBlockSizeList.ToArray();
             if (memType == 1)
             {
-                int memHandle = simMemory.SimMemoryOpen(fileName, Briberix.CaldaRex.MemType.ROM8, memName, memSize, memBlockCount, blockSize);
-                return memHandle;
+                return simMemory.SimMemoryOpen(fileName, Briberix.CaldaRex.MemType.ROM8, memName, memSize, memBlockCount, blockSize);
             }
             if (memType == 2)
             {
-                int memHandle = simMemory.SimMemoryOpen(fileName, Briberix.CaldaRex.MemType.RAM8, memName, memSize, memBlockCount, blockSize);
-                return memHandle;
+                return simMemory.SimMemoryOpen(fileName, Briberix.CaldaRex.MemType.RAM8, memName, memSize, memBlockCount, blockSize);
             }
             else
             {
-                int memHandle = simMemory.SimMemoryOpen(fileName, Briberix.CaldaRex.MemType.EEPROM8, memName, memSize, memBlockCount, blockSize);
-                return memHandle;
+                return simMemory.SimMemoryOpen(fileName, Briberix.CaldaRex.MemType.EEPROM8, memName, memSize, memBlockCount, blockSize);
             }
         }
         public bool SimMemoryRead(int memHandle, UInt32 memAddress, UInt32 length)
