@@ -74,13 +74,13 @@ public class SimSerial{
 	[DllImport("SimSerial", CallingConvention = CallingConvention.StdCall)]
 	public static extern void SimSerialDLLSend(int module, int port, int nChars, byte[] chars);
 	[DllImport("SimSerial", CallingConvention = CallingConvention.StdCall)]
-	public static extern void SimSerialDLLCharsInReceiveBuffer(int module, int port, out int charsFree);
+	public static extern void SimSerialDLLCharsInReceiveBuffer(int module, int port, out int charsInBuffer);
 	[DllImport("SimSerial", CallingConvention = CallingConvention.StdCall)]
 	public static extern void SimSerialDLLReceive(int module, int port, int nChars, byte[] chars);
 	[DllImport("SimSerial", CallingConvention = CallingConvention.StdCall)]
 	public static extern void SimSerialDLLWrite(int module, int port, uint mSecTimeout, byte[] data, uint size, out uint sizeWritten);
 	[DllImport("SimSerial", CallingConvention = CallingConvention.StdCall)]
-	public static extern void SimSerialDLLRead(int module, int port, uint mSecTimeout, byte[] data, uint size, out uint sizeWritten);
+	public static extern void SimSerialDLLRead(int module, int port, uint mSecTimeout, byte[] data, uint size, out uint sizeRead);
 
 	/// <summary>
 	/// Module ids are passed in explicitly here, so linking two ports does not depend on this
@@ -281,12 +281,12 @@ public class SimSerial{
 			System.Console.WriteLine(e.ToString());
 		}
 	}
-	public void SimSerialCharsInReceiveBuffer(int port, out int charsFree)
+	public void SimSerialCharsInReceiveBuffer(int port, out int charsInBuffer)
 	{
-		charsFree = 32; // '32' is just an initial value to make the compiler happy (for passing it as a ref parameter)
+		charsInBuffer = 32; // '32' is just an initial value to make the compiler happy (for passing it as a ref parameter)
 		try
 		{
-			SimSerialDLLCharsInReceiveBuffer(module, port, out charsFree);
+			SimSerialDLLCharsInReceiveBuffer(module, port, out charsInBuffer);
 			return;
 		}
 		catch (System.DllNotFoundException e)
@@ -306,7 +306,7 @@ public class SimSerial{
 		}
 		// On failure, zero is reported, so a caller that sizes its receives from this value reads
 		// nothing.
-		charsFree = 0;
+		charsInBuffer = 0;
 		System.Console.WriteLine("Unable to retreive the CharsInReceiveBuffer!");
 		MessageBox.Show("Unable to retreive the CharsInReceiveBuffer!", "Trace", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 	}
