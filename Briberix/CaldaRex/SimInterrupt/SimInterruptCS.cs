@@ -10,7 +10,7 @@ namespace Briberix.CaldaRex
     /// while native code still calls it.
     /// </summary>
     public unsafe delegate bool EventInterrupt(void* param);
-    public unsafe delegate bool TimerInterrupt(void* param, int a, int b);
+    public unsafe delegate bool TimerInterrupt(void* param, int period, int offset);
 
     /// <summary>
     /// Wraps an integer handle returned by the native library; the value is fixed at construction
