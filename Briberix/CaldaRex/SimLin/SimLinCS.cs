@@ -103,7 +103,7 @@ namespace Briberix.CaldaRex
 		private static extern int SIM_LIN_DLLSendHeader(uint hdl, byte id); 
 
 		[DllImport("SimLin", CallingConvention=CallingConvention.StdCall, EntryPoint="SIM_LIN_DLLInstallSchedule")]
-		private static extern int SIM_LIN_DLLInstallSchedule(uint hdl, ref  SIM_LINSchedule pScehdule); 
+		private static extern int SIM_LIN_DLLInstallSchedule(uint hdl, ref  SIM_LINSchedule pSchedule); 
 
 		[DllImport("SimLin", CallingConvention=CallingConvention.StdCall, EntryPoint="SIM_LIN_DLLStartSchedule")]
 		private static extern int SIM_LIN_DLLStartSchedule(uint hdl); 

@@ -51,7 +51,7 @@ namespace SimLinCS
         /// SIM_LINSchedule must therefore match what the native side reads.
         /// </summary>
         [DllImport("SimLin", CallingConvention = CallingConvention.StdCall)]
-        static extern int SIM_LIN_DLLInstallSchedule(uint hdl, ref SIM_LINSchedule pScehdule);
+        static extern int SIM_LIN_DLLInstallSchedule(uint hdl, ref SIM_LINSchedule pSchedule);
 
         [DllImport("SimLin", CallingConvention = CallingConvention.StdCall)]
         static extern int SIM_LIN_DLLStartSchedule(uint hdl);
