@@ -12,7 +12,7 @@ namespace Briberix.CaldaRex
     private const int cMaxNameLength = 100;
 
     //nanosec per millisec.
-    const uint cOffsetMs = 1000000;
+    const uint cNsPerMs = 1000000;
 
     #region Initialisierung/Freigabe
     // Verwaltung des Gerätetreibers
@@ -297,11 +297,11 @@ namespace Briberix.CaldaRex
       {
         ulong usedTime;
         ulong stopTime;
-        // cOffsetMs is uint and addTimeMs is cast to ulong first, so the product is formed in 64
+        // cNsPerMs is uint and addTimeMs is cast to ulong first, so the product is formed in 64
         // bits. Even uint.MaxValue * 1000000 is about 4.29e15, which stays below the ulong
         // limit of about 1.84e19. Without the cast, uint * uint would wrap around silently.
         // Example: addTimeMs = 5 passes 5000000.
-        ulong addTimeNs = cOffsetMs * (ulong)addTimeMs;
+        ulong addTimeNs = cNsPerMs * (ulong)addTimeMs;
         int status = TimeSyncWaitDLL(m_hTimeSync, // TimeSync handle
                                       addTimeNs, // wait for addtime duration
                                       out usedTime, // out: used time [nsec]
