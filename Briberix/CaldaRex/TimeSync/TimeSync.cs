@@ -351,10 +351,8 @@ namespace Briberix.CaldaRex
       {
         // The native value is in nanoseconds.
         ulong globTimeNs = TimeSyncGetGlobalTargetTimeDLL();
-        // Integer division truncates to whole seconds, and the result is in seconds despite the
-        // variable name. Example: 2500000000 ns gives 2.
-        ulong globTimeMs = globTimeNs / (ulong)1000000000; // nsec to sec
-        return globTimeMs;
+        // Integer division truncates to whole seconds. Example: 2500000000 ns gives 2.
+        return globTimeNs / 1000000000; // nsec to sec
       }
       catch (System.DllNotFoundException dnfe)
       {
@@ -395,8 +393,7 @@ namespace Briberix.CaldaRex
       {
         ulong lastTimeNs = TimeSyncGetLastTargetTimeDLL();
         // Same truncation as GetGlobalTime. Example: 999999999 ns gives 0.
-        ulong lastTimeSec = lastTimeNs / (ulong)1000000000;// nsec to sec
-        return lastTimeSec;
+        return lastTimeNs / 1000000000;// nsec to sec
       }
       catch (System.DllNotFoundException dnfe)
       {
@@ -437,8 +434,7 @@ namespace Briberix.CaldaRex
       {
         // The native value is returned unconverted, unlike the two target-time getters, which
         // divide by 10^9.
-        ulong sysTimeNs = TimeSyncGetWinSystemTimeDLL();
-        return sysTimeNs;
+        return TimeSyncGetWinSystemTimeDLL();
       }
       catch (System.DllNotFoundException dnfe)
       {
@@ -477,8 +473,7 @@ namespace Briberix.CaldaRex
     {
       // ToLocalTime converts correctly only because GetSimSystemTimeUtc returns a DateTime of Kind
       // Utc. With Kind Unspecified, it would be taken as local and shifted again.
-      System.DateTime result = GetSimSystemTimeUtc().ToLocalTime();
-      return result;
+      return GetSimSystemTimeUtc().ToLocalTime();
     }
 
     /// <summary>
@@ -574,8 +569,7 @@ namespace Briberix.CaldaRex
     {
       try
       {
-        int status = TimeSyncSetSimWinSystemTimeDLL(posixSec);
-        return status;
+        return TimeSyncSetSimWinSystemTimeDLL(posixSec);
       }
       catch (System.DllNotFoundException dnfe)
       {
