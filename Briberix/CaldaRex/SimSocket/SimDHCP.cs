@@ -319,18 +319,18 @@ namespace Briberix.CaldaRex
                     if (adrList != IntPtr.Zero)
                     {
                         //Get the first element
-                        IntPtr curAdrd = Marshal.ReadIntPtr(adrList);
+                        IntPtr curAddr = Marshal.ReadIntPtr(adrList);
                         //Read all elements until a zero pointer is returned
-                        while (curAdrd != IntPtr.Zero)
+                        while (curAddr != IntPtr.Zero)
                         {
                             //Convert the retrieved int pointer to an IP address instance
-                            IPAddress ip = new IPAddress(BitConverter.GetBytes((int)curAdrd.ToInt64()));
+                            IPAddress ip = new IPAddress(BitConverter.GetBytes((int)curAddr.ToInt64()));
                             //Add the IP address to a list
                             localIPAddresses.Add(ip);
                             //Increment the adress pointer container by the size of IntPtr to point to the next element
                             adrList = new IntPtr(adrList.ToInt64() + IntPtr.Size);
                             //Read the current element
-                            curAdrd = Marshal.ReadIntPtr(adrList);
+                            curAddr = Marshal.ReadIntPtr(adrList);
                         }
                     }
                     
@@ -420,18 +420,18 @@ namespace Briberix.CaldaRex
                     if (adrList != IntPtr.Zero)
                     {
                         //Get the first element
-                        IntPtr curAdrd = Marshal.ReadIntPtr(adrList);
+                        IntPtr curAddr = Marshal.ReadIntPtr(adrList);
                         //Read all elements until a zero pointer is returned
-                        while (curAdrd != IntPtr.Zero)
+                        while (curAddr != IntPtr.Zero)
                         {
                             //Convert the retrieved int pointer to an IP address instance
-                            IPAddress ip = new IPAddress(BitConverter.GetBytes((int)curAdrd.ToInt64()));
+                            IPAddress ip = new IPAddress(BitConverter.GetBytes((int)curAddr.ToInt64()));
                             //Add the IP address to a list
                             localIPAddresses.Add(ip);
                             //Increment the adress pointer container by the size of IntPtr to point to the next element
                             adrList = new IntPtr(adrList.ToInt64() + IntPtr.Size);
                             //Read the current element
-                            curAdrd = Marshal.ReadIntPtr(adrList);
+                            curAddr = Marshal.ReadIntPtr(adrList);
                         }
                     }
 
