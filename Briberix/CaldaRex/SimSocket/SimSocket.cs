@@ -1056,7 +1056,7 @@ namespace Briberix.CaldaRex
 		public SimSocket Accept()
 		{
 			// The out call assigns this before returning, so the initial value is never used.
-			IPAddress fromIpAddr = new IPAddress((Int64)0);
+			IPAddress fromIpAddr = new IPAddress(0);
 			ushort fromPort = 0;
 			return Accept(out fromIpAddr, out fromPort);
 		}
