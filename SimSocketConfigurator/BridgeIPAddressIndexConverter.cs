@@ -10,19 +10,19 @@ namespace SimSocketConfigurator
     /// </summary>
     class BridgeIPAddressIndexConverter : IValueConverter
     {
-        public object Convert(object values, Type targetType, object parameter, CultureInfo culture)
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string value = values as string;
+            string ip = value as string;
             // A null, empty or non-string value gives -1, which means no selection.
-            if (string.IsNullOrEmpty(value))
+            if (string.IsNullOrEmpty(ip))
             {
                 return -1;
             }
 
-            return Helper.LocalIPAddresses.IndexOf(value);
+            return Helper.LocalIPAddresses.IndexOf(ip);
         }
 
-        public object ConvertBack(object value, Type targetTypes, object parameter, CultureInfo culture)
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             int index;
             if (Int32.TryParse(value.ToString(), out index))
