@@ -113,9 +113,9 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                 // If no server has the name open, the event is created, signalled and gone again
                 // once its handle is closed, so it can't stop a later server.
                 string sMonitoringEvent = "IPNET_" + IPnet + "_MONITORING_CLOSE_EVENT";
-                var mre = new EventWaitHandle(false, EventResetMode.AutoReset, sMonitoringEvent);
-                mre.Set();
-                mre.Close();
+                var closeEvent = new EventWaitHandle(false, EventResetMode.AutoReset, sMonitoringEvent);
+                closeEvent.Set();
+                closeEvent.Close();
             }
             catch { /* Already stopped? */}
         }

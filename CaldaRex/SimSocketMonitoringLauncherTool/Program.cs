@@ -21,7 +21,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
             }
             else
             {
-                Launcher l = new Launcher();
+                Launcher launcher = new Launcher();
                 ushort ipNetToLaunch = 0;
 
                 LauncherConfiguration conf = new LauncherConfiguration();
@@ -40,7 +40,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                             // A failure here stops only this network, so the remaining arguments
                             // still launch. The causes can be a missing executable or a network
                             // that is already running.
-                            l.Launch(ipNetToLaunch, conf, null);
+                            launcher.Launch(ipNetToLaunch, conf, null);
                         }
                         catch { /*already running...*/ }
                     }
