@@ -33,7 +33,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                 {
                     // Arguments that do not parse as a 0 to 65535 network number are skipped
                     // without notice.
-                    if (UInt16.TryParse(arg.ToString(), out ipNetToLaunch))
+                    if (UInt16.TryParse(arg, out ipNetToLaunch))
                     {
                         try
                         {
