@@ -21,7 +21,7 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
             }
             else
             {
-                Launcher l = new Launcher();
+                Launcher launcher = new Launcher();
                 ushort ipNetToLaunch = 0;
 
                 LauncherConfiguration conf = new LauncherConfiguration();
@@ -33,14 +33,14 @@ namespace CaldaRex.SimSocketMonitoringLauncherTool
                 {
                     // Arguments that do not parse as a 0 to 65535 network number are skipped
                     // without notice.
-                    if (UInt16.TryParse(arg.ToString(), out ipNetToLaunch))
+                    if (UInt16.TryParse(arg, out ipNetToLaunch))
                     {
                         try
                         {
                             // A failure here stops only this network, so the remaining arguments
                             // still launch. The causes can be a missing executable or a network
                             // that is already running.
-                            l.Launch(ipNetToLaunch, conf, null);
+                            launcher.Launch(ipNetToLaunch, conf, null);
                         }
                         catch { /*already running...*/ }
                     }
