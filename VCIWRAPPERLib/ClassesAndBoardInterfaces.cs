@@ -25,22 +25,22 @@ namespace VCIWRAPPERLib
         /// </summary>
         public int m_dwCookie;
 
-        public void OnVCIRxEvent(int a, int b)
+        public void OnVCIRxEvent(int board_hdl, int que_hdl)
         {
             // The null check is needed because COM may raise the event before a handler is
             // attached. Invoking a null delegate would throw inside the native callback.
             if (m_OnVCIRxEventDelegate != null)
             {
-                m_OnVCIRxEventDelegate(a, b);
+                m_OnVCIRxEventDelegate(board_hdl, que_hdl);
             }
         }
-        public void OnException(int a, int b, string c, int d, int e, string f)
+        public void OnException(int board_hdl, int function_number, string function_name, int error_code, int ext_error_code, string bs_exception)
         {
             // Same rule as the receive event. With no handler attached, the exception report is
             // dropped without being forwarded.
             if (m_OnExceptionDelegate != null)
             {
-                m_OnExceptionDelegate(a, b, c, d, e, f);
+                m_OnExceptionDelegate(board_hdl, function_number, function_name, error_code, ext_error_code, bs_exception);
             }
         }
 
