@@ -16,7 +16,7 @@ namespace VCIWRAPPERLib
             IConnectionPoint pCP = null;
             Guid riid = new Guid(new byte[] { 110, 0xf4, 0x5f, 0x8d, 0xa5, 0x42, 0xd4, 0x11, 0xb9, 0x7e, 0xe4, 0x6f, 0x98, 6, 160, 0x6b });
             this.m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
-            this.m_ConnectionPoint = (IConnectionPoint) pCP;
+            this.m_ConnectionPoint = pCP;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
