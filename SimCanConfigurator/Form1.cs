@@ -666,7 +666,7 @@ namespace SimCanConfigurator
             DataRow addRow = canTable.NewRow();
             addRow["CAN_Id"] = newValue;
             // The added term is 1, so a net made here has net = CAN_Id + 1; id 2 shows as CAN 3.
-            addRow["net"] = newValue + (System.Convert.ToInt32(1)-System.Convert.ToInt32(0));
+            addRow["net"] = newValue + 1;
             addRow["mode"] = "standard";
             // New rows need to be added to tables to become available to the system.
             canTable.Rows.Add(addRow);
@@ -674,7 +674,7 @@ namespace SimCanConfigurator
             TreeNode canConfigRoot = treeView1.Nodes[0];
 
             TreeNode node = new TreeNode();
-            node.Text = "CAN " + ( newValue + (System.Convert.ToInt32(1)-System.Convert.ToInt32(0)));
+            node.Text = "CAN " + ( newValue + 1);
             node.Name = node.Text;
             node.Tag = newValue;
             canConfigRoot.Nodes.Add(node);
@@ -686,7 +686,7 @@ namespace SimCanConfigurator
             // Apply.
             subNode.Tag = -1;
             node.Nodes.Add(subNode);
-            m_currentCanNet = newValue + (System.Convert.ToInt32(1) - System.Convert.ToInt32(0));
+            m_currentCanNet = newValue + 1;
             treeView1.ExpandAll();
             // Selecting the net first runs the net branch of treeView1_AfterSelect, which sets
             // m_currentCanNet and refills DeviceComboBox with the interfaces still free in this
