@@ -81,7 +81,7 @@ namespace SimCanConfigurator
             // The call writes into the buffer without growing it, so its capacity is fixed up
             // front at 260 characters, the usual Windows path limit.
             System.Text.StringBuilder path = new System.Text.StringBuilder(260);
-            SHGetSpecialFolderPath(IntPtr.Zero, path, 41, false);
+            SHGetSpecialFolderPath(IntPtr.Zero, path, (int)Environment.SpecialFolder.SystemX86, false);
             return path.ToString();
         }
 
