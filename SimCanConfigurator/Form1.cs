@@ -750,7 +750,7 @@ namespace SimCanConfigurator
                 {
                     string dllString = dataRow["dll"].ToString();
                     int netRow = (int)dataRow["CAN_Id"];
-                    if (dllString == GetDLLName(DeviceComboBox.Text) && (int)netRow == GetCurrentCANId())
+                    if (dllString == GetDLLName(DeviceComboBox.Text) && netRow == GetCurrentCANId())
                     {
                         deviceIndex = (int)dataRow["DEVICE_Id"];
 
@@ -915,7 +915,7 @@ namespace SimCanConfigurator
                     // installed. The catch below turns that into the not-installed text and
                     // m_dongleMode 0.
                     test3 = new BoardCollectionClass();
-                    deviceEnum = ((IBoardEnum)test3).GetEnumerator();
+                    deviceEnum = test3.GetEnumerator();
                     AttachedDongle.Text = "";
 
                     // Go through all the board's configurations
