@@ -435,7 +435,6 @@ namespace SimCanConfigurator
 
                         if ((int)row["DEVICE_id"] == deviceIndex)
                         {
-                            string strValue = row["value"].ToString();
                             string field = row["name"].ToString();
                             switch (field)
                             {
@@ -831,7 +830,6 @@ namespace SimCanConfigurator
             while (myEnum.MoveNext())
             {
                 dataRow = (DataRow)myEnum.Current;
-                int ss = (int)dataRow["DEVICE_Id"];
                 if (Device.Contains((int)dataRow["DEVICE_Id"]))
                 {
                     // Delete plus AcceptChanges takes the row out of Rows and invalidates the
@@ -1720,12 +1718,9 @@ namespace SimCanConfigurator
         // Checks if a column should be deleted
         private bool CheckRemoval(string attribute, List<string> entrysNull)
         {
-            bool canModify;
             // True when the field was left empty, which makes the caller delete the attribute row
             // instead of updating it.
-            canModify = entrysNull.Contains(attribute);
-
-            return canModify;
+            return entrysNull.Contains(attribute);
 
         }
 
@@ -1832,7 +1827,6 @@ namespace SimCanConfigurator
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
         {
             //Update selected node
-            string pick = sender.ToString();
             TreeView tv = (TreeView)sender;
             TreeNode tn = tv.SelectedNode;
 
@@ -2309,10 +2303,6 @@ namespace SimCanConfigurator
                 CanDevices newDevices = new CanDevices();
 
                 newDevices.Clear();
-
-                int minimum = Math.Min(arg1.Count(), arg2.Count());
-                int arg1Count = arg1.Count();
-                int arg2Count = arg2.Count();
 
                 // Keeps each entry of arg1 whose type is absent from arg2, in arg1's order; the
                 // order and duplicates of arg2 do not matter.
