@@ -748,8 +748,8 @@ namespace SimCanConfigurator
                 foreach (DataRow dataRow in SimCanDataSet.Tables["DEVICE"].Rows)
                 {
                     string dllString = dataRow["dll"].ToString();
-                    int netRow = (int)dataRow["CAN_Id"];
-                    if (dllString == GetDLLName(DeviceComboBox.Text) && netRow == GetCurrentCANId())
+                    int canId = (int)dataRow["CAN_Id"];
+                    if (dllString == GetDLLName(DeviceComboBox.Text) && canId == GetCurrentCANId())
                     {
                         deviceIndex = (int)dataRow["DEVICE_Id"];
 
@@ -844,7 +844,7 @@ namespace SimCanConfigurator
             }
 
             // Number of devices gives hints which impacts if CAN is deleted or not.
-            List<int> numOfDevices = new List<int>();
+            List<int> keptCanIds = new List<int>();
 
             myEnum = SimCanDataSet.Tables["DEVICE"].Rows.GetEnumerator();
             myEnum.Reset();
@@ -862,7 +862,7 @@ namespace SimCanConfigurator
                 {
                     // These are the CAN ids of devices that stay. A restart after a deletion can
                     // add an id twice, which does not change the Contains test below.
-                    numOfDevices.Add((int)dataRow["CAN_Id"]);
+                    keptCanIds.Add((int)dataRow["CAN_Id"]);
                 }
             }
 
@@ -872,7 +872,7 @@ namespace SimCanConfigurator
             while (myEnum.MoveNext())
             {
                 dataRow = (DataRow)myEnum.Current;
-                if (!numOfDevices.Contains((int)dataRow["CAN_Id"]))
+                if (!keptCanIds.Contains((int)dataRow["CAN_Id"]))
                 {
                     dataRow.Delete();
                     SimCanDataSet.AcceptChanges();
@@ -882,7 +882,7 @@ namespace SimCanConfigurator
                 }
             }
 
-            numOfDevices.Clear();
+            keptCanIds.Clear();
             SimCanDataSet.AcceptChanges();
 
             // Update the GUI
@@ -1263,7 +1263,7 @@ namespace SimCanConfigurator
                         selectedRows.Clear();
                         foreach (DataRow row in SimCanDataSet.Tables["ATTRIBUTE"].Rows)
                         {
-                            bool canModify = false;
+                            bool removeRow = false;
                             if ((int)row["DEVICE_Id"] == deviceNum)
                             {
                                 // Each existing attribute name is struck from netOn. After the
@@ -1278,8 +1278,8 @@ namespace SimCanConfigurator
                                     case "name":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("name", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("name", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1293,8 +1293,8 @@ namespace SimCanConfigurator
                                     case "callback":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("callback", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("callback", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1308,8 +1308,8 @@ namespace SimCanConfigurator
                                     case "baudrate":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("baudrate", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("baudrate", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1327,8 +1327,8 @@ namespace SimCanConfigurator
                                     case "timeout":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("timeout", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("timeout", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1342,10 +1342,10 @@ namespace SimCanConfigurator
                                     case "ttl":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("ttl", entrysNull);
+                                        removeRow = CheckRemoval("ttl", entrysNull);
                                         // entrysNull never holds ttl, so an existing ttl row is
                                         // always reset to 50 here.
-                                        if (canModify == true)
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1361,8 +1361,8 @@ namespace SimCanConfigurator
                                     case "rtr":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("rtr", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("rtr", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1376,8 +1376,8 @@ namespace SimCanConfigurator
                                     case "rrq":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("rrq", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("rrq", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1391,8 +1391,8 @@ namespace SimCanConfigurator
                                     case "board":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("board", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("board", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1736,14 +1736,14 @@ namespace SimCanConfigurator
             boardLabel.Visible = bShow;
             BoardComboBox.Visible = bShow;
 
-            bool baudEnable = false;
+            bool boardEnable = false;
             // Board selection is offered only when the detected adapter is a USB-to-CAN II
             // (Double); a Compact adapter or none leaves it disabled.
             if (m_BELRILORType == BELRILORType.Double)
-                baudEnable = true;
+                boardEnable = true;
             baudrateLabel.Enabled = bShow;
             BaudrateComboBox.Enabled = bShow;
-            BoardComboBox.Enabled = baudEnable;
+            BoardComboBox.Enabled = boardEnable;
         }
 
         private void ShowBoardAndBaudrateCCCan(bool bShow)
@@ -1799,7 +1799,7 @@ namespace SimCanConfigurator
             DataRow dataRow;
 
             // Devices that belong to the current net
-            List<int> numOfDevices = new List<int>();
+            List<int> netDeviceIds = new List<int>();
 
             // If the net has no device rows the list stays empty, and RemoveConfiguration still
             // drops the CAN row because no device refers to it.
@@ -1809,13 +1809,13 @@ namespace SimCanConfigurator
                 dataRow = (DataRow)myEnum.Current;
                 if ((int)dataRow["CAN_id"] == currentCanId)
                 {
-                    numOfDevices.Add((int)dataRow["DEVICE_id"]);
+                    netDeviceIds.Add((int)dataRow["DEVICE_id"]);
                 }
             }
 
 
-            RemoveConfiguration(currentCan, currentCanId, numOfDevices, true);
-            numOfDevices.Clear();
+            RemoveConfiguration(currentCan, currentCanId, netDeviceIds, true);
+            netDeviceIds.Clear();
             treeView1.SelectedNode = treeView1.Nodes[0];
             // The remaining CAN rows keep their net numbers; only m_currentCanNet moves down by
             // one.
@@ -1830,7 +1830,7 @@ namespace SimCanConfigurator
             TreeView tv = (TreeView)sender;
             TreeNode tn = tv.SelectedNode;
 
-            bool configNo = true;
+            bool configSelected = true;
             // Sets the buttons on/off
             switch (tn.Text)
             {
@@ -1868,7 +1868,7 @@ namespace SimCanConfigurator
                     RemoveConfigButton.Enabled = false;
                     RemoveNetButton.Enabled = false;
                     AddConfigButton.Enabled = false;
-                    configNo = false;
+                    configSelected = false;
                     break;
 
                 //Something else is selected: Default case
@@ -1879,12 +1879,12 @@ namespace SimCanConfigurator
                     RemoveNetButton.Enabled = true;
                     AddConfigButton.Enabled = true;
                     AddNetButton.Enabled = true;
-                    configNo = false;
+                    configSelected = false;
                     break;
             }
 
             // If selecting a configuration update all GUI fields.
-            if (configNo == true)
+            if (configSelected == true)
             {
                 // Net nodes are labelled "CAN " plus the net number, so Substring(4) keeps the
                 // number: "CAN 3" gives 3. m_currentCanNet therefore holds the net number, not the
