@@ -113,7 +113,7 @@ namespace SimCanConfigurator
         // The callback modes options
         private string[] m_callbackModes = { "sporadic", "periodic" };
         // The rrq/rtr options
-        private string[] m_rrtrrqModes = { "0","1" };
+        private string[] m_rtrRrqModes = { "0","1" };
         // The board options
         private string[] m_boardModes = {"", "0","1","2","3","4","5","6","7","8","9","10"};
 
@@ -227,10 +227,10 @@ namespace SimCanConfigurator
             // Index 5 is 250 in m_timeoutModes; index 4 below is 125000 in m_baudrateModes.
             TimeoutComboBox.SelectedIndex = 5;
 
-            RrqComboBox.Items.AddRange(m_rrtrrqModes);
+            RrqComboBox.Items.AddRange(m_rtrRrqModes);
             RrqComboBox.SelectedIndex = 0;
 
-            RtrComboBox.Items.AddRange(m_rrtrrqModes);
+            RtrComboBox.Items.AddRange(m_rtrRrqModes);
             RtrComboBox.SelectedIndex = 0;
 
             BoardComboBox.Items.AddRange(m_boardModes);
@@ -815,11 +815,11 @@ namespace SimCanConfigurator
         }
 
         /// <summary>
-        /// Deletes the attribute and device rows of every id in Device, then every CAN row left
+        /// Deletes the attribute and device rows of every id in deviceIds, then every CAN row left
         /// without a device. That last step covers the whole CAN table, so a net added by
         /// AddNetButton_Click but never applied is dropped here too.
         /// </summary>
-        private void RemoveConfiguration(int CANnet, int CANId, List<int> Device, bool forceNet)
+        private void RemoveConfiguration(int CANnet, int CANId, List<int> deviceIds, bool forceNet)
         {
 
             // Remove the device list and attributes
@@ -830,7 +830,7 @@ namespace SimCanConfigurator
             while (myEnum.MoveNext())
             {
                 dataRow = (DataRow)myEnum.Current;
-                if (Device.Contains((int)dataRow["DEVICE_Id"]))
+                if (deviceIds.Contains((int)dataRow["DEVICE_Id"]))
                 {
                     // Delete plus AcceptChanges takes the row out of Rows and invalidates the
                     // enumerator, so scanning restarts from the first row. Rows already passed are
@@ -851,7 +851,7 @@ namespace SimCanConfigurator
             while (myEnum.MoveNext())
             {
                 dataRow = (DataRow)myEnum.Current;
-                if (Device.Contains((int)dataRow["DEVICE_Id"]))
+                if (deviceIds.Contains((int)dataRow["DEVICE_Id"]))
                 {
                     dataRow.Delete();
                     SimCanDataSet.AcceptChanges();
@@ -907,13 +907,13 @@ namespace SimCanConfigurator
             try
             {
 
-                BoardCollection test3 = null;
+                BoardCollection boards = null;
                 {
                     // Creating the VCI board collection throws when the BELRILOR driver is not
                     // installed. The catch below turns that into the not-installed text and
                     // m_dongleMode 0.
-                    test3 = new BoardCollectionClass();
-                    deviceEnum = test3.GetEnumerator();
+                    boards = new BoardCollectionClass();
+                    deviceEnum = boards.GetEnumerator();
                     AttachedDongle.Text = "";
 
                     // Go through all the board's configurations
@@ -1026,10 +1026,10 @@ namespace SimCanConfigurator
                 dataRow = table.NewRow();
                 
                 bool newRow = true;
-                // devNum ends as the DEVICE_Id of the last row in table order, not the largest,
+                // lastDeviceId ends as the DEVICE_Id of the last row in table order, not the largest,
                 // and the new id is that plus one; e.g. rows 1, 4, 2 give 3. When a CAN row was
                 // just added the scan is skipped and the id is 1.
-                int devNum = 0;
+                int lastDeviceId = 0;
 
                 // Set Id for the current device
                 if (newNetAdded == false)
@@ -1044,14 +1044,14 @@ namespace SimCanConfigurator
                             newRow = false;
                             deviceNum = (int)row["DEVICE_Id"];
                         }
-                        devNum = (int)row["DEVICE_Id"];
+                        lastDeviceId = (int)row["DEVICE_Id"];
                     }
                 }
 
                 if (newRow == true)
                 {
                     // Create new line
-                    deviceNum = devNum + 1;
+                    deviceNum = lastDeviceId + 1;
                     dataRow["DEVICE_Id"] = deviceNum;
                     dataRow["CAN_Id"] = CANId;
                     dataRow["dll"] = GetDLLName(DeviceComboBox.Text);
@@ -1188,15 +1188,15 @@ namespace SimCanConfigurator
 
                     if (!newNetAdded)
                     {
-                        // netOn collects every field whose box has text, and entrysNull every
+                        // filledFields collects every field whose box has text, and entrysNull every
                         // field whose box is empty. For example, a blank board box with an
                         // existing board row deletes that row, and a filled baudrate box with no
                         // baudrate row adds one.
-                        List<string> netOn = new List<string>();
+                        List<string> filledFields = new List<string>();
                         List<string> entrysNull = new List<string>();
                         if (deviceNameTextbox.Text != "")
                         {
-                            netOn.Add("name");
+                            filledFields.Add("name");
                         }
                         else
                         {
@@ -1205,7 +1205,7 @@ namespace SimCanConfigurator
 
                         if (CallbackComboBox.Text != "")
                         {
-                            netOn.Add("callback");
+                            filledFields.Add("callback");
                         }
                         else
                         {
@@ -1214,7 +1214,7 @@ namespace SimCanConfigurator
 
                         if (TimeoutComboBox.Text != "")
                         {
-                            netOn.Add("timeout");
+                            filledFields.Add("timeout");
                         }
                         else
                         {
@@ -1223,7 +1223,7 @@ namespace SimCanConfigurator
 
                         if (RtrComboBox.Text != "")
                         {
-                            netOn.Add("rtr");
+                            filledFields.Add("rtr");
                         }
                         else
                         {
@@ -1232,7 +1232,7 @@ namespace SimCanConfigurator
 
                         if (RrqComboBox.Text != "")
                         {
-                            netOn.Add("rrq");
+                            filledFields.Add("rrq");
                         }
                         else
                         {
@@ -1241,7 +1241,7 @@ namespace SimCanConfigurator
 
                         if (BoardComboBox.Text != "")
                         {
-                            netOn.Add("board");
+                            filledFields.Add("board");
                         }
                         else
                         {
@@ -1250,7 +1250,7 @@ namespace SimCanConfigurator
 
                         if (BaudrateComboBox.Text != "")
                         {
-                            netOn.Add("baudrate");
+                            filledFields.Add("baudrate");
                         }
                         else
                         {
@@ -1266,10 +1266,10 @@ namespace SimCanConfigurator
                             bool removeRow = false;
                             if ((int)row["DEVICE_Id"] == deviceNum)
                             {
-                                // Each existing attribute name is struck from netOn. After the
-                                // loop, netOn holds only the filled-in fields that have no row
+                                // Each existing attribute name is struck from filledFields. After the
+                                // loop, filledFields holds only the filled-in fields that have no row
                                 // yet, and those are inserted below.
-                                netOn.Remove(row["name"].ToString());
+                                filledFields.Remove(row["name"].ToString());
 
                                 // Do for 'name' attribute
                                 switch (row["name"].ToString())
@@ -1421,7 +1421,7 @@ namespace SimCanConfigurator
 
 
                         // Write missing rows
-                        foreach (string value in netOn)
+                        foreach (string value in filledFields)
                         {
                             switch (value)
                             {
@@ -1542,7 +1542,7 @@ namespace SimCanConfigurator
 
                         }
 
-                        netOn.Clear();
+                        filledFields.Clear();
                     }
                 }
 
@@ -1955,13 +1955,13 @@ namespace SimCanConfigurator
 
             foreach (DataRow dataRow in SimCanDataSet.Tables["CAN"].Rows)
             {
-                int circlingId = (int)dataRow["CAN_Id"];
+                int canId = (int)dataRow["CAN_Id"];
                 // net is read through Convert.ToInt32 rather than a cast, so it matches whatever
                 // numeric type the column holds.
                 int net = System.Convert.ToInt32(dataRow["net"]);
                 if (net == m_currentCanNet)
                 {
-                    return circlingId;
+                    return canId;
                 }
             }
 
@@ -2043,19 +2043,19 @@ namespace SimCanConfigurator
             // Update the selected device
             if (CanNetTextBox.Text != "")
             {
-                foreach (TreeNode nn in treeView1.Nodes[0].Nodes)
+                foreach (TreeNode netNode in treeView1.Nodes[0].Nodes)
                 {
                     // CanNetTextBox holds "CAN n" as set by populateSettings, the same text as the
                     // net node, so this finds the current net. A device node whose text equals the
                     // interface name fills the fields from its DEVICE_id; a placeholder's text
                     // never matches.
-                    if (nn.Text == CanNetTextBox.Text)
+                    if (netNode.Text == CanNetTextBox.Text)
                     {
-                        foreach (TreeNode i in nn.Nodes)
+                        foreach (TreeNode deviceNode in netNode.Nodes)
                         {
-                            if (i.Text == DeviceComboBox.Text)
+                            if (deviceNode.Text == DeviceComboBox.Text)
                             {
-                                populateSettings((int)nn.Tag, (int)i.Tag);
+                                populateSettings((int)netNode.Tag, (int)deviceNode.Tag);
                             }
 
                         }
@@ -2065,14 +2065,14 @@ namespace SimCanConfigurator
         }
 
         // Special case needed for BELRILOR
-        private void SetIXXATandCCSSpecifics(string str)
+        private void SetIXXATandCCSSpecifics(string interfaceName)
         {
             // Sets the BELRILOR specific item settings visible/invisible.
-            if (str == BELRILORCanInterfaceStrGUI)
+            if (interfaceName == BELRILORCanInterfaceStrGUI)
             {
                 ShowBoardAndBaudrateBELRILOR(true);
             }
-            else if (str == CCCanInterfaceStrGUI)
+            else if (interfaceName == CCCanInterfaceStrGUI)
             {
                 ShowBoardAndBaudrateCCCan(true);
             }
@@ -2254,10 +2254,10 @@ namespace SimCanConfigurator
             }
 
             // Add a CanDevice to the list
-            public void Add(CanDeviceEnum name)
+            public void Add(CanDeviceEnum deviceType)
             {
                 CanDevice newDevice = new CanDevice();
-                switch (name)
+                switch (deviceType)
                 {
                     case CanDeviceEnum.SimCan:
                         newDevice.DeviceType = CanDeviceEnum.SimCan;
