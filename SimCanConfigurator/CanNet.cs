@@ -69,12 +69,12 @@ namespace SimCanConfigurator
         /// </summary>
         public void SetCanNumberItems(List<string> canNumbers)
         {
-            object temp = numberComboBox.SelectedItem;
+            object selectedItem = numberComboBox.SelectedItem;
             canNumbers.Add(numberComboBox.SelectedItem.ToString());
             canNumbers.Sort();
             numberComboBox.Items.Clear();
             numberComboBox.Items.AddRange(canNumbers.ToArray());
-            numberComboBox.SelectedItem = temp;
+            numberComboBox.SelectedItem = selectedItem;
         }
 
         private void numberComboBox_SelectionChangeCommitted(object sender, EventArgs e)

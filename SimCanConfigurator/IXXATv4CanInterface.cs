@@ -119,40 +119,40 @@ namespace SimCanConfigurator
                     {
                         case "baudrate":
                             // 125000 bit/s is one of the listed rates.
-                            SIMCANCANDEVICEATTRIBUTE attribute1 = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "125000", "int");
-                            device.ATTRIBUTE.Add(attribute1);
-                            baudrateComboBox.DataBindings.Add("Text", attribute1, "value", false, DataSourceUpdateMode.OnPropertyChanged);
+                            SIMCANCANDEVICEATTRIBUTE baudrateAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "125000", "int");
+                            device.ATTRIBUTE.Add(baudrateAttribute);
+                            baudrateComboBox.DataBindings.Add("Text", baudrateAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged);
                             break;
                         case "board":
                             // The default board is the first adapter's Id.
-                            SIMCANCANDEVICEATTRIBUTE attribute2 = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, IXXATv4.belrilorAdapters[0].Id, "int");
-                            device.ATTRIBUTE.Add(attribute2);
-                            cmbxBoard.DataBindings.Add(new Binding("SelectedValue", attribute2, "value", false, DataSourceUpdateMode.OnPropertyChanged)); ;
+                            SIMCANCANDEVICEATTRIBUTE boardAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, IXXATv4.belrilorAdapters[0].Id, "int");
+                            device.ATTRIBUTE.Add(boardAttribute);
+                            cmbxBoard.DataBindings.Add(new Binding("SelectedValue", boardAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged)); ;
                             break;
                         case "callback":
-                            SIMCANCANDEVICEATTRIBUTE attribute3 = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "event triggered", "string");
-                            device.ATTRIBUTE.Add(attribute3);
-                            callbackComboBox.DataBindings.Add("Text", attribute3, "value", false, DataSourceUpdateMode.OnPropertyChanged);
+                            SIMCANCANDEVICEATTRIBUTE callbackAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "event triggered", "string");
+                            device.ATTRIBUTE.Add(callbackAttribute);
+                            callbackComboBox.DataBindings.Add("Text", callbackAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged);
                             break;
                         case "name":
                             // Channel index 0, the first channel of the selected board.
-                            SIMCANCANDEVICEATTRIBUTE attribute4 = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "0", "string");
-                            device.ATTRIBUTE.Add(attribute4);
-                            cmbxChannel.DataBindings.Add(new Binding("SelectedIndex", attribute4, "value", false, DataSourceUpdateMode.OnPropertyChanged));
+                            SIMCANCANDEVICEATTRIBUTE nameAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "0", "string");
+                            device.ATTRIBUTE.Add(nameAttribute);
+                            cmbxChannel.DataBindings.Add(new Binding("SelectedIndex", nameAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged));
                             break;
                         case "rrq":
                             // "0" shows the box unchecked.
-                            SIMCANCANDEVICEATTRIBUTE attribute5 = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "0", "int");
-                            device.ATTRIBUTE.Add(attribute5);
-                            Binding bindingRRQ = new Binding("Checked", attribute5, "value", false, DataSourceUpdateMode.OnPropertyChanged);
+                            SIMCANCANDEVICEATTRIBUTE rrqAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "0", "int");
+                            device.ATTRIBUTE.Add(rrqAttribute);
+                            Binding bindingRRQ = new Binding("Checked", rrqAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged);
                             bindingRRQ.Format += new ConvertEventHandler(Helper.StringToBool);
                             bindingRRQ.Parse += new ConvertEventHandler(Helper.BoolToString);
                             rrqCheckBox.DataBindings.Add(bindingRRQ);
                             break;
                         case "rtr":
-                            SIMCANCANDEVICEATTRIBUTE attribute6 = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "0", "int");
-                            device.ATTRIBUTE.Add(attribute6);
-                            Binding bindingRTR = new Binding("Checked", attribute6, "value", false, DataSourceUpdateMode.OnPropertyChanged);
+                            SIMCANCANDEVICEATTRIBUTE rtrAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "0", "int");
+                            device.ATTRIBUTE.Add(rtrAttribute);
+                            Binding bindingRTR = new Binding("Checked", rtrAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged);
                             bindingRTR.Format += new ConvertEventHandler(Helper.StringToBool);
                             bindingRTR.Parse += new ConvertEventHandler(Helper.BoolToString);
                             rtrCheckBox.DataBindings.Add(bindingRTR);
@@ -160,9 +160,9 @@ namespace SimCanConfigurator
                         case "timeout":
                             // 200 ms is not in the drop-down list, but the box is editable, so it
                             // shows as typed text.
-                            SIMCANCANDEVICEATTRIBUTE attribute7 = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "200", "int");
-                            device.ATTRIBUTE.Add(attribute7);
-                            timeoutComboBox.DataBindings.Add("Text", attribute7, "value", false, DataSourceUpdateMode.OnPropertyChanged);
+                            SIMCANCANDEVICEATTRIBUTE timeoutAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "200", "int");
+                            device.ATTRIBUTE.Add(timeoutAttribute);
+                            timeoutComboBox.DataBindings.Add("Text", timeoutAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged);
                             break;
                         default:
                             break;

@@ -63,7 +63,7 @@ namespace SimCanConfigurator
             }
 
             // Keep track of what properties that has been bound to an XML element
-            List<string> added = new List<string>(new string[] { "baudrate", "board", "callback", "name", "rrq", "rtr", "timeout" });
+            List<string> unbound = new List<string>(new string[] { "baudrate", "board", "callback", "name", "rrq", "rtr", "timeout" });
 
             // Bind appropriate bindings to the XML element
             foreach (SIMCANCANDEVICEATTRIBUTE attr in device.ATTRIBUTE)
@@ -74,22 +74,22 @@ namespace SimCanConfigurator
                         // OnPropertyChanged writes every edit straight into attr.value. The box is
                         // editable, so typed text is stored as is, not only the listed rates.
                         cmbxBaudrate.DataBindings.Add("Text", attr, "value", false, DataSourceUpdateMode.OnPropertyChanged);
-                        added.Remove("baudrate");
+                        unbound.Remove("baudrate");
                         break;
                     case "board":
                         // SelectedValue is the adapter Id, because ValueMember is "Id".
                         cmbxBoard.DataBindings.Add(new Binding("SelectedValue", attr, "value", false, DataSourceUpdateMode.OnPropertyChanged));
-                        added.Remove("board");
+                        unbound.Remove("board");
                         break;
                     case "callback":
                         cmbxCallback.DataBindings.Add("Text", attr, "value", false, DataSourceUpdateMode.OnPropertyChanged);
-                        added.Remove("callback");
+                        unbound.Remove("callback");
                         break;
                     case "name":
                         // The "name" attribute holds the channel's index as text, so "0" is the
                         // first channel of the board.
                         cmbxChannel.DataBindings.Add(new Binding("SelectedIndex", attr, "value", false, DataSourceUpdateMode.OnPropertyChanged));
-                        added.Remove("name");
+                        unbound.Remove("name");
                         break;
                     case "rrq":
                         Binding rrqBinding = new Binding("Checked", attr, "value", false, DataSourceUpdateMode.OnPropertyChanged);
@@ -98,24 +98,24 @@ namespace SimCanConfigurator
                         rrqBinding.Format += Helper.StringToBool;
                         rrqBinding.Parse += Helper.BoolToString;
                         rrqCheckBox.DataBindings.Add(rrqBinding);
-                        added.Remove("rrq");
+                        unbound.Remove("rrq");
                         break;
                     case "rtr":
                         Binding rtrBinding = new Binding("Checked", attr, "value", false, DataSourceUpdateMode.OnPropertyChanged);
                         rtrBinding.Format += Helper.StringToBool;
                         rtrBinding.Parse += Helper.BoolToString;
                         rtrCheckBox.DataBindings.Add(rtrBinding);
-                        added.Remove("rtr");
+                        unbound.Remove("rtr");
                         break;
                     case "timeout":
                         cmbxTimeout.DataBindings.Add("Text", attr, "value", false, DataSourceUpdateMode.OnPropertyChanged);
-                        added.Remove("timeout");
+                        unbound.Remove("timeout");
                         break;
                 }
             }
 
             // Add appropriate bindings that have not been bound in the XML file
-            foreach (string name in added)
+            foreach (string name in unbound)
             {
                 switch (name)
                 {

@@ -57,14 +57,14 @@ namespace DrasaBex {
         {
             System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(SIMCAN));
 
-            SIMCAN shrug;
+            SIMCAN simcan;
 
             using (System.IO.TextReader reader = new System.IO.StreamReader(path))
             {
-                shrug = (SIMCAN)serializer.Deserialize(reader);
+                simcan = (SIMCAN)serializer.Deserialize(reader);
             }
 
-            return shrug;
+            return simcan;
         }
 
         public static void SerializeToXML(string path, SIMCAN deserializedSIMCAN){
