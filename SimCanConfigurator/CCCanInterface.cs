@@ -595,7 +595,7 @@ namespace SimCanConfigurator
             }
 
             // Any text except "1" yields false, so "true" or "01" show as unchecked.
-            e.Value = ((Convert.ToString(e.Value) == "1") ? 1 : 0) == 1 ? true : false;
+            e.Value = Convert.ToString(e.Value) == "1";
         }
 
     }

@@ -94,7 +94,7 @@ namespace SimCanConfigurator
                             // it to and from the check box state. Init treats "1" as checked.
                             Binding bindingRRQ = new Binding("Checked", attribute, "value", false, DataSourceUpdateMode.OnPropertyChanged);
                             bindingRRQ.Format += new ConvertEventHandler(Helper.StringToBool);
-                            bindingRRQ.Parse += new ConvertEventHandler(Helper.BoolToString); ;
+                            bindingRRQ.Parse += new ConvertEventHandler(Helper.BoolToString);
                             rrqCheckBox.DataBindings.Add(bindingRRQ);
                             defaultAttributes.Remove("rrq");
                             break;
@@ -127,7 +127,7 @@ namespace SimCanConfigurator
                             // The default board is the first adapter's Id.
                             SIMCANCANDEVICEATTRIBUTE boardAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, IXXATv4.belrilorAdapters[0].Id, "int");
                             device.ATTRIBUTE.Add(boardAttribute);
-                            cmbxBoard.DataBindings.Add(new Binding("SelectedValue", boardAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged)); ;
+                            cmbxBoard.DataBindings.Add(new Binding("SelectedValue", boardAttribute, "value", false, DataSourceUpdateMode.OnPropertyChanged));
                             break;
                         case "callback":
                             SIMCANCANDEVICEATTRIBUTE callbackAttribute = new SIMCANCANDEVICEATTRIBUTE(defaultAttribute, "event triggered", "string");
@@ -179,9 +179,6 @@ namespace SimCanConfigurator
         /// </summary>
         public void Init(SIMCANCANDEVICE device, PropertyChangedHandler propertyChangedHandler)
         {
-            BindingSource adapters = new BindingSource();
-            BindingSource channels = new BindingSource();
-
             foreach (SIMCANCANDEVICEATTRIBUTE attribute in device.ATTRIBUTE)
             {
                 switch (attribute.name)
