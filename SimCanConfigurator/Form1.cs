@@ -81,7 +81,7 @@ namespace SimCanConfigurator
             // The call writes into the buffer without growing it, so its capacity is fixed up
             // front at 260 characters, the usual Windows path limit.
             System.Text.StringBuilder path = new System.Text.StringBuilder(260);
-            SHGetSpecialFolderPath(IntPtr.Zero, path, 41, false);
+            SHGetSpecialFolderPath(IntPtr.Zero, path, (int)Environment.SpecialFolder.SystemX86, false);
             return path.ToString();
         }
 
@@ -113,7 +113,7 @@ namespace SimCanConfigurator
         // The callback modes options
         private string[] m_callbackModes = { "sporadic", "periodic" };
         // The rrq/rtr options
-        private string[] m_rrtrrqModes = { "0","1" };
+        private string[] m_rtrRrqModes = { "0","1" };
         // The board options
         private string[] m_boardModes = {"", "0","1","2","3","4","5","6","7","8","9","10"};
 
@@ -227,10 +227,10 @@ namespace SimCanConfigurator
             // Index 5 is 250 in m_timeoutModes; index 4 below is 125000 in m_baudrateModes.
             TimeoutComboBox.SelectedIndex = 5;
 
-            RrqComboBox.Items.AddRange(m_rrtrrqModes);
+            RrqComboBox.Items.AddRange(m_rtrRrqModes);
             RrqComboBox.SelectedIndex = 0;
 
-            RtrComboBox.Items.AddRange(m_rrtrrqModes);
+            RtrComboBox.Items.AddRange(m_rtrRrqModes);
             RtrComboBox.SelectedIndex = 0;
 
             BoardComboBox.Items.AddRange(m_boardModes);
@@ -435,7 +435,6 @@ namespace SimCanConfigurator
 
                         if ((int)row["DEVICE_id"] == deviceIndex)
                         {
-                            string strValue = row["value"].ToString();
                             string field = row["name"].ToString();
                             switch (field)
                             {
@@ -666,7 +665,7 @@ namespace SimCanConfigurator
             DataRow addRow = canTable.NewRow();
             addRow["CAN_Id"] = newValue;
             // The added term is 1, so a net made here has net = CAN_Id + 1; id 2 shows as CAN 3.
-            addRow["net"] = newValue + (System.Convert.ToInt32(1)-System.Convert.ToInt32(0));
+            addRow["net"] = newValue + 1;
             addRow["mode"] = "standard";
             // New rows need to be added to tables to become available to the system.
             canTable.Rows.Add(addRow);
@@ -674,7 +673,7 @@ namespace SimCanConfigurator
             TreeNode canConfigRoot = treeView1.Nodes[0];
 
             TreeNode node = new TreeNode();
-            node.Text = "CAN " + ( newValue + (System.Convert.ToInt32(1)-System.Convert.ToInt32(0)));
+            node.Text = "CAN " + ( newValue + 1);
             node.Name = node.Text;
             node.Tag = newValue;
             canConfigRoot.Nodes.Add(node);
@@ -686,7 +685,7 @@ namespace SimCanConfigurator
             // Apply.
             subNode.Tag = -1;
             node.Nodes.Add(subNode);
-            m_currentCanNet = newValue + (System.Convert.ToInt32(1) - System.Convert.ToInt32(0));
+            m_currentCanNet = newValue + 1;
             treeView1.ExpandAll();
             // Selecting the net first runs the net branch of treeView1_AfterSelect, which sets
             // m_currentCanNet and refills DeviceComboBox with the interfaces still free in this
@@ -749,8 +748,8 @@ namespace SimCanConfigurator
                 foreach (DataRow dataRow in SimCanDataSet.Tables["DEVICE"].Rows)
                 {
                     string dllString = dataRow["dll"].ToString();
-                    int netRow = (int)dataRow["CAN_Id"];
-                    if (dllString == GetDLLName(DeviceComboBox.Text) && (int)netRow == GetCurrentCANId())
+                    int canId = (int)dataRow["CAN_Id"];
+                    if (dllString == GetDLLName(DeviceComboBox.Text) && canId == GetCurrentCANId())
                     {
                         deviceIndex = (int)dataRow["DEVICE_Id"];
 
@@ -816,11 +815,11 @@ namespace SimCanConfigurator
         }
 
         /// <summary>
-        /// Deletes the attribute and device rows of every id in Device, then every CAN row left
+        /// Deletes the attribute and device rows of every id in deviceIds, then every CAN row left
         /// without a device. That last step covers the whole CAN table, so a net added by
         /// AddNetButton_Click but never applied is dropped here too.
         /// </summary>
-        private void RemoveConfiguration(int CANnet, int CANId, List<int> Device, bool forceNet)
+        private void RemoveConfiguration(int CANnet, int CANId, List<int> deviceIds, bool forceNet)
         {
 
             // Remove the device list and attributes
@@ -831,8 +830,7 @@ namespace SimCanConfigurator
             while (myEnum.MoveNext())
             {
                 dataRow = (DataRow)myEnum.Current;
-                int ss = (int)dataRow["DEVICE_Id"];
-                if (Device.Contains((int)dataRow["DEVICE_Id"]))
+                if (deviceIds.Contains((int)dataRow["DEVICE_Id"]))
                 {
                     // Delete plus AcceptChanges takes the row out of Rows and invalidates the
                     // enumerator, so scanning restarts from the first row. Rows already passed are
@@ -846,14 +844,14 @@ namespace SimCanConfigurator
             }
 
             // Number of devices gives hints which impacts if CAN is deleted or not.
-            List<int> numOfDevices = new List<int>();
+            List<int> keptCanIds = new List<int>();
 
             myEnum = SimCanDataSet.Tables["DEVICE"].Rows.GetEnumerator();
             myEnum.Reset();
             while (myEnum.MoveNext())
             {
                 dataRow = (DataRow)myEnum.Current;
-                if (Device.Contains((int)dataRow["DEVICE_Id"]))
+                if (deviceIds.Contains((int)dataRow["DEVICE_Id"]))
                 {
                     dataRow.Delete();
                     SimCanDataSet.AcceptChanges();
@@ -864,7 +862,7 @@ namespace SimCanConfigurator
                 {
                     // These are the CAN ids of devices that stay. A restart after a deletion can
                     // add an id twice, which does not change the Contains test below.
-                    numOfDevices.Add((int)dataRow["CAN_Id"]);
+                    keptCanIds.Add((int)dataRow["CAN_Id"]);
                 }
             }
 
@@ -874,7 +872,7 @@ namespace SimCanConfigurator
             while (myEnum.MoveNext())
             {
                 dataRow = (DataRow)myEnum.Current;
-                if (!numOfDevices.Contains((int)dataRow["CAN_Id"]))
+                if (!keptCanIds.Contains((int)dataRow["CAN_Id"]))
                 {
                     dataRow.Delete();
                     SimCanDataSet.AcceptChanges();
@@ -884,7 +882,7 @@ namespace SimCanConfigurator
                 }
             }
 
-            numOfDevices.Clear();
+            keptCanIds.Clear();
             SimCanDataSet.AcceptChanges();
 
             // Update the GUI
@@ -909,13 +907,13 @@ namespace SimCanConfigurator
             try
             {
 
-                BoardCollection test3 = null;
+                BoardCollection boards = null;
                 {
                     // Creating the VCI board collection throws when the BELRILOR driver is not
                     // installed. The catch below turns that into the not-installed text and
                     // m_dongleMode 0.
-                    test3 = new BoardCollectionClass();
-                    deviceEnum = ((IBoardEnum)test3).GetEnumerator();
+                    boards = new BoardCollectionClass();
+                    deviceEnum = boards.GetEnumerator();
                     AttachedDongle.Text = "";
 
                     // Go through all the board's configurations
@@ -1028,10 +1026,10 @@ namespace SimCanConfigurator
                 dataRow = table.NewRow();
                 
                 bool newRow = true;
-                // devNum ends as the DEVICE_Id of the last row in table order, not the largest,
+                // lastDeviceId ends as the DEVICE_Id of the last row in table order, not the largest,
                 // and the new id is that plus one; e.g. rows 1, 4, 2 give 3. When a CAN row was
                 // just added the scan is skipped and the id is 1.
-                int devNum = 0;
+                int lastDeviceId = 0;
 
                 // Set Id for the current device
                 if (newNetAdded == false)
@@ -1046,14 +1044,14 @@ namespace SimCanConfigurator
                             newRow = false;
                             deviceNum = (int)row["DEVICE_Id"];
                         }
-                        devNum = (int)row["DEVICE_Id"];
+                        lastDeviceId = (int)row["DEVICE_Id"];
                     }
                 }
 
                 if (newRow == true)
                 {
                     // Create new line
-                    deviceNum = devNum + 1;
+                    deviceNum = lastDeviceId + 1;
                     dataRow["DEVICE_Id"] = deviceNum;
                     dataRow["CAN_Id"] = CANId;
                     dataRow["dll"] = GetDLLName(DeviceComboBox.Text);
@@ -1190,15 +1188,15 @@ namespace SimCanConfigurator
 
                     if (!newNetAdded)
                     {
-                        // netOn collects every field whose box has text, and entrysNull every
+                        // filledFields collects every field whose box has text, and entrysNull every
                         // field whose box is empty. For example, a blank board box with an
                         // existing board row deletes that row, and a filled baudrate box with no
                         // baudrate row adds one.
-                        List<string> netOn = new List<string>();
+                        List<string> filledFields = new List<string>();
                         List<string> entrysNull = new List<string>();
                         if (deviceNameTextbox.Text != "")
                         {
-                            netOn.Add("name");
+                            filledFields.Add("name");
                         }
                         else
                         {
@@ -1207,7 +1205,7 @@ namespace SimCanConfigurator
 
                         if (CallbackComboBox.Text != "")
                         {
-                            netOn.Add("callback");
+                            filledFields.Add("callback");
                         }
                         else
                         {
@@ -1216,7 +1214,7 @@ namespace SimCanConfigurator
 
                         if (TimeoutComboBox.Text != "")
                         {
-                            netOn.Add("timeout");
+                            filledFields.Add("timeout");
                         }
                         else
                         {
@@ -1225,7 +1223,7 @@ namespace SimCanConfigurator
 
                         if (RtrComboBox.Text != "")
                         {
-                            netOn.Add("rtr");
+                            filledFields.Add("rtr");
                         }
                         else
                         {
@@ -1234,7 +1232,7 @@ namespace SimCanConfigurator
 
                         if (RrqComboBox.Text != "")
                         {
-                            netOn.Add("rrq");
+                            filledFields.Add("rrq");
                         }
                         else
                         {
@@ -1243,7 +1241,7 @@ namespace SimCanConfigurator
 
                         if (BoardComboBox.Text != "")
                         {
-                            netOn.Add("board");
+                            filledFields.Add("board");
                         }
                         else
                         {
@@ -1252,7 +1250,7 @@ namespace SimCanConfigurator
 
                         if (BaudrateComboBox.Text != "")
                         {
-                            netOn.Add("baudrate");
+                            filledFields.Add("baudrate");
                         }
                         else
                         {
@@ -1265,13 +1263,13 @@ namespace SimCanConfigurator
                         selectedRows.Clear();
                         foreach (DataRow row in SimCanDataSet.Tables["ATTRIBUTE"].Rows)
                         {
-                            bool canModify = false;
+                            bool removeRow = false;
                             if ((int)row["DEVICE_Id"] == deviceNum)
                             {
-                                // Each existing attribute name is struck from netOn. After the
-                                // loop, netOn holds only the filled-in fields that have no row
+                                // Each existing attribute name is struck from filledFields. After the
+                                // loop, filledFields holds only the filled-in fields that have no row
                                 // yet, and those are inserted below.
-                                netOn.Remove(row["name"].ToString());
+                                filledFields.Remove(row["name"].ToString());
 
                                 // Do for 'name' attribute
                                 switch (row["name"].ToString())
@@ -1280,8 +1278,8 @@ namespace SimCanConfigurator
                                     case "name":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("name", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("name", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1295,8 +1293,8 @@ namespace SimCanConfigurator
                                     case "callback":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("callback", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("callback", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1310,8 +1308,8 @@ namespace SimCanConfigurator
                                     case "baudrate":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("baudrate", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("baudrate", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1329,8 +1327,8 @@ namespace SimCanConfigurator
                                     case "timeout":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("timeout", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("timeout", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1344,10 +1342,10 @@ namespace SimCanConfigurator
                                     case "ttl":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("ttl", entrysNull);
+                                        removeRow = CheckRemoval("ttl", entrysNull);
                                         // entrysNull never holds ttl, so an existing ttl row is
                                         // always reset to 50 here.
-                                        if (canModify == true)
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1363,8 +1361,8 @@ namespace SimCanConfigurator
                                     case "rtr":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("rtr", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("rtr", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1378,8 +1376,8 @@ namespace SimCanConfigurator
                                     case "rrq":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("rrq", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("rrq", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1393,8 +1391,8 @@ namespace SimCanConfigurator
                                     case "board":
 
                                         // Check for deletion
-                                        canModify = CheckRemoval("board", entrysNull);
-                                        if (canModify == true)
+                                        removeRow = CheckRemoval("board", entrysNull);
+                                        if (removeRow == true)
                                         {
                                             selectedRows.Add(row);
                                         }
@@ -1423,7 +1421,7 @@ namespace SimCanConfigurator
 
 
                         // Write missing rows
-                        foreach (string value in netOn)
+                        foreach (string value in filledFields)
                         {
                             switch (value)
                             {
@@ -1544,7 +1542,7 @@ namespace SimCanConfigurator
 
                         }
 
-                        netOn.Clear();
+                        filledFields.Clear();
                     }
                 }
 
@@ -1720,12 +1718,9 @@ namespace SimCanConfigurator
         // Checks if a column should be deleted
         private bool CheckRemoval(string attribute, List<string> entrysNull)
         {
-            bool canModify;
             // True when the field was left empty, which makes the caller delete the attribute row
             // instead of updating it.
-            canModify = entrysNull.Contains(attribute);
-
-            return canModify;
+            return entrysNull.Contains(attribute);
 
         }
 
@@ -1741,14 +1736,14 @@ namespace SimCanConfigurator
             boardLabel.Visible = bShow;
             BoardComboBox.Visible = bShow;
 
-            bool baudEnable = false;
+            bool boardEnable = false;
             // Board selection is offered only when the detected adapter is a USB-to-CAN II
             // (Double); a Compact adapter or none leaves it disabled.
             if (m_BELRILORType == BELRILORType.Double)
-                baudEnable = true;
+                boardEnable = true;
             baudrateLabel.Enabled = bShow;
             BaudrateComboBox.Enabled = bShow;
-            BoardComboBox.Enabled = baudEnable;
+            BoardComboBox.Enabled = boardEnable;
         }
 
         private void ShowBoardAndBaudrateCCCan(bool bShow)
@@ -1804,7 +1799,7 @@ namespace SimCanConfigurator
             DataRow dataRow;
 
             // Devices that belong to the current net
-            List<int> numOfDevices = new List<int>();
+            List<int> netDeviceIds = new List<int>();
 
             // If the net has no device rows the list stays empty, and RemoveConfiguration still
             // drops the CAN row because no device refers to it.
@@ -1814,13 +1809,13 @@ namespace SimCanConfigurator
                 dataRow = (DataRow)myEnum.Current;
                 if ((int)dataRow["CAN_id"] == currentCanId)
                 {
-                    numOfDevices.Add((int)dataRow["DEVICE_id"]);
+                    netDeviceIds.Add((int)dataRow["DEVICE_id"]);
                 }
             }
 
 
-            RemoveConfiguration(currentCan, currentCanId, numOfDevices, true);
-            numOfDevices.Clear();
+            RemoveConfiguration(currentCan, currentCanId, netDeviceIds, true);
+            netDeviceIds.Clear();
             treeView1.SelectedNode = treeView1.Nodes[0];
             // The remaining CAN rows keep their net numbers; only m_currentCanNet moves down by
             // one.
@@ -1832,11 +1827,10 @@ namespace SimCanConfigurator
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
         {
             //Update selected node
-            string pick = sender.ToString();
             TreeView tv = (TreeView)sender;
             TreeNode tn = tv.SelectedNode;
 
-            bool configNo = true;
+            bool configSelected = true;
             // Sets the buttons on/off
             switch (tn.Text)
             {
@@ -1874,7 +1868,7 @@ namespace SimCanConfigurator
                     RemoveConfigButton.Enabled = false;
                     RemoveNetButton.Enabled = false;
                     AddConfigButton.Enabled = false;
-                    configNo = false;
+                    configSelected = false;
                     break;
 
                 //Something else is selected: Default case
@@ -1885,12 +1879,12 @@ namespace SimCanConfigurator
                     RemoveNetButton.Enabled = true;
                     AddConfigButton.Enabled = true;
                     AddNetButton.Enabled = true;
-                    configNo = false;
+                    configSelected = false;
                     break;
             }
 
             // If selecting a configuration update all GUI fields.
-            if (configNo == true)
+            if (configSelected == true)
             {
                 // Net nodes are labelled "CAN " plus the net number, so Substring(4) keeps the
                 // number: "CAN 3" gives 3. m_currentCanNet therefore holds the net number, not the
@@ -1961,13 +1955,13 @@ namespace SimCanConfigurator
 
             foreach (DataRow dataRow in SimCanDataSet.Tables["CAN"].Rows)
             {
-                int circlingId = (int)dataRow["CAN_Id"];
+                int canId = (int)dataRow["CAN_Id"];
                 // net is read through Convert.ToInt32 rather than a cast, so it matches whatever
                 // numeric type the column holds.
                 int net = System.Convert.ToInt32(dataRow["net"]);
                 if (net == m_currentCanNet)
                 {
-                    return circlingId;
+                    return canId;
                 }
             }
 
@@ -2049,19 +2043,19 @@ namespace SimCanConfigurator
             // Update the selected device
             if (CanNetTextBox.Text != "")
             {
-                foreach (TreeNode nn in treeView1.Nodes[0].Nodes)
+                foreach (TreeNode netNode in treeView1.Nodes[0].Nodes)
                 {
                     // CanNetTextBox holds "CAN n" as set by populateSettings, the same text as the
                     // net node, so this finds the current net. A device node whose text equals the
                     // interface name fills the fields from its DEVICE_id; a placeholder's text
                     // never matches.
-                    if (nn.Text == CanNetTextBox.Text)
+                    if (netNode.Text == CanNetTextBox.Text)
                     {
-                        foreach (TreeNode i in nn.Nodes)
+                        foreach (TreeNode deviceNode in netNode.Nodes)
                         {
-                            if (i.Text == DeviceComboBox.Text)
+                            if (deviceNode.Text == DeviceComboBox.Text)
                             {
-                                populateSettings((int)nn.Tag, (int)i.Tag);
+                                populateSettings((int)netNode.Tag, (int)deviceNode.Tag);
                             }
 
                         }
@@ -2071,14 +2065,14 @@ namespace SimCanConfigurator
         }
 
         // Special case needed for BELRILOR
-        private void SetIXXATandCCSSpecifics(string str)
+        private void SetIXXATandCCSSpecifics(string interfaceName)
         {
             // Sets the BELRILOR specific item settings visible/invisible.
-            if (str == BELRILORCanInterfaceStrGUI)
+            if (interfaceName == BELRILORCanInterfaceStrGUI)
             {
                 ShowBoardAndBaudrateBELRILOR(true);
             }
-            else if (str == CCCanInterfaceStrGUI)
+            else if (interfaceName == CCCanInterfaceStrGUI)
             {
                 ShowBoardAndBaudrateCCCan(true);
             }
@@ -2260,10 +2254,10 @@ namespace SimCanConfigurator
             }
 
             // Add a CanDevice to the list
-            public void Add(CanDeviceEnum name)
+            public void Add(CanDeviceEnum deviceType)
             {
                 CanDevice newDevice = new CanDevice();
-                switch (name)
+                switch (deviceType)
                 {
                     case CanDeviceEnum.SimCan:
                         newDevice.DeviceType = CanDeviceEnum.SimCan;
@@ -2309,10 +2303,6 @@ namespace SimCanConfigurator
                 CanDevices newDevices = new CanDevices();
 
                 newDevices.Clear();
-
-                int minimum = Math.Min(arg1.Count(), arg2.Count());
-                int arg1Count = arg1.Count();
-                int arg2Count = arg2.Count();
 
                 // Keeps each entry of arg1 whose type is absent from arg2, in arg1's order; the
                 // order and duplicates of arg2 do not matter.
