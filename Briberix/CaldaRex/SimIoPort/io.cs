@@ -26,7 +26,7 @@ namespace Briberix.CaldaRex {
         /// Fixed inline 100-byte ANSI buffer including the terminator, so longer names are cut to
         /// 99 characters.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 100)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = SimIoPort.IOMaxName)]
         public string name;
 
         public int size;
