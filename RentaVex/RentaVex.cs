@@ -38,8 +38,7 @@ namespace RentaVex
         {
             get	
             {
-                List<byte> dataList = new List<byte>();
-                return dataList; 
+                return new List<byte>();
             }
         }
 
@@ -50,8 +49,7 @@ namespace RentaVex
         {
             get
             {
-                List<string> ioPortSel = new List<string>();
-                return ioPortSel;
+                return new List<string>();
             }
         }
 
