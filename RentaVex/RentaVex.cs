@@ -238,10 +238,10 @@ namespace RentaVex
         /// </summary>
         public Boolean IoOverrideIsEnabled(Int32 handle)
         {
-            long number = simIoPort.IoOverrideIsEnabled(handleArr[handle]);
+            long enabled = simIoPort.IoOverrideIsEnabled(handleArr[handle]);
 
             // check if override is enabled
-            if (number == 1)
+            if (enabled == 1)
                 return true;
             else
                 return false;
@@ -441,8 +441,8 @@ namespace RentaVex
             logIo.Log = true;
             // The thread is started and not kept, so nothing here waits for it to finish or tells
             // when the file is closed.
-            System.Threading.Thread t = new System.Threading.Thread(logIo.IoLog);
-            t.Start();
+            System.Threading.Thread logThread = new System.Threading.Thread(logIo.IoLog);
+            logThread.Start();
       }
 
         /// <summary>
@@ -479,14 +479,14 @@ namespace RentaVex
         private bool logTime = false;
 
         // to create a object of the class, and send the parameters.
-        public LogIo(List<String> selList, String file, bool t)
+        public LogIo(List<String> selList, String file, bool logTime)
         {
             ioPortSel = selList;
             // The count is taken once. Changing the list after construction does not change how
             // many ports are logged, and shrinking it causes an index error.
             numOfPorts = selList.Count;
             filePath = file;
-            logTime = t;
+            this.logTime = logTime;
         }
 
         /// <summary>
@@ -525,15 +525,15 @@ namespace RentaVex
         /// <summary>
         /// This function calls the SimIo IoReadSpecSize function.
         /// </summary>
-        private List<byte[]> IoReadSpecSize(List<Int32> handle, List<Int32> size)
+        private List<byte[]> IoReadSpecSize(List<Int32> handles, List<Int32> sizes)
         {
             List<byte[]> data = new List<byte[]>();
 
             for (int i = 0; i < numOfPorts; ++i)
             {
                 // A port smaller than four bytes is padded with zeros, so it reads as an Int32.
-                byte[] value = simIo.IoReadSpecSize(handle[i], size[i]);
-                Array.Resize(ref value, Math.Max(size[i], 4));
+                byte[] value = simIo.IoReadSpecSize(handles[i], sizes[i]);
+                Array.Resize(ref value, Math.Max(sizes[i], 4));
                 data.Add(value);
             }
             
@@ -553,12 +553,12 @@ namespace RentaVex
                 List<byte[]> oldValues = IoReadSpecSize(handles, sizes);
                 // When logging start write the current value of all ioports to logfile.
                 // before tick count.
-                int tC = clock.TickCount;
+                int startTicks = clock.TickCount;
                 for (int i = 0; i < numOfPorts; ++i)
                 {
                     if (logTime == true)
                         logFile.WriteLine(" Name: {0}Value: {1}Time: {2} ms", ioPortSel[i].PadRight(32),
-                            BitConverter.ToInt32(oldValues[i], 0).ToString().PadRight(10), tC - tC);
+                            BitConverter.ToInt32(oldValues[i], 0).ToString().PadRight(10), startTicks - startTicks);
                     else
                         logFile.WriteLine(" Name: {0}Value: {1}", ioPortSel[i].PadRight(32), BitConverter.ToInt32(oldValues[i], 0));
                         
@@ -569,7 +569,7 @@ namespace RentaVex
                 {
                     // The elapsed time is taken before the read, so each logged time is the start
                     // of that read pass and not the exact moment of the change.
-                    int tC1 = clock.TickCount;
+                    int passTicks = clock.TickCount;
                     List<byte[]> tempValues = IoReadSpecSize(handles, sizes);
                     for (int i = 0; i < numOfPorts; ++i)
                     {
@@ -581,7 +581,7 @@ namespace RentaVex
                             oldValues[i] = tempValues[i];
                             if (logTime == true)
                                 logFile.WriteLine(" Name: {0}Value: {1}Time: {2} ms", ioPortSel[i].PadRight(32),
-                                    BitConverter.ToInt32(tempValues[i], 0).ToString().PadRight(10), tC1 - tC);
+                                    BitConverter.ToInt32(tempValues[i], 0).ToString().PadRight(10), passTicks - startTicks);
                             else
                                 logFile.WriteLine(" Name: {0}Value: {1}", ioPortSel[i].PadRight(32), BitConverter.ToInt32(tempValues[i], 0));
                         }
