@@ -634,8 +634,8 @@ namespace Iotool {
             InitializeComponent();
             // Non-administrators cannot change the max signal count and never save settings on
             // close.
-            WindowsPrincipal pricipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
-            isAdmin = pricipal.IsInRole(WindowsBuiltInRole.Administrator);
+            WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+            isAdmin = principal.IsInRole(WindowsBuiltInRole.Administrator);
             if (!isAdmin) {
                 maxNumberOfIOEntriesToolStripMenuItem.Visible = false;
             }
@@ -910,7 +910,7 @@ namespace Iotool {
                     m_scriptHold = new ScriptHolder[m_scriptList.RowCount - 1];
                     int rowCount = m_scriptList.RowCount;
                     for (int i = 0; i < m_scriptList.RowCount - 1; i++) {
-                        bool noMatch = false;
+                        bool matched = false;
                         string signalName = m_scriptList.Rows[i].Cells[0].Value.ToString();
                         // Signals are looked up by index in SimIO, taking the grid row count as
                         // the number of signals.
@@ -919,8 +919,8 @@ namespace Iotool {
                             // The buffer holds the name plus one character for the terminator.
                             StringBuilder name = new StringBuilder((int)(len + 1));
                             int size = 0;
-                            bool input = false;
-                            m_simIoPort.IoGetInformation(j, name, (uint)name.Capacity, ref size, ref input);
+                            bool inUse = false;
+                            m_simIoPort.IoGetInformation(j, name, (uint)name.Capacity, ref size, ref inUse);
                             string ioname = name.ToString();
                             if (ioname.Equals(signalName)) {
                                 IOHandle handle = m_simIoPort.IoConnect(ioname, size);
@@ -934,12 +934,12 @@ namespace Iotool {
                                 m_scriptHold[i].Time = int.Parse(m_scriptList.Rows[i].Cells[2].Value.ToString());
                                 m_scriptHold[i].Value = int.Parse(m_scriptList.Rows[i].Cells[1].Value.ToString());
                                 m_scriptHold[i].Size = size;
-                                noMatch = true;
+                                matched = true;
                             }
                         }
                         // A row with no matching signal keeps a null holder and gets no thread.
                         // The run still starts for the other rows.
-                        if (!noMatch) {
+                        if (!matched) {
                             MessageBox.Show(String.Format(Iotool.Properties.Resources.SignalNameNotAvailable, signalName, i + 1),
                                             Iotool.Properties.Resources.ScriptNotification, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
@@ -1449,11 +1449,11 @@ namespace Iotool {
         }
 
         private void maxEntriesComboBox1_TextChanged(object sender, EventArgs e) {
-            int temp;
+            int entries;
             // Only stores the candidate value. It is checked and applied when the drop-down
             // closes.
-            if (Int32.TryParse(maxEntriesComboBox1.Text, out temp)) {
-                m_tmpMaxEntries = temp;
+            if (Int32.TryParse(maxEntriesComboBox1.Text, out entries)) {
+                m_tmpMaxEntries = entries;
             } else if (maxEntriesComboBox1.Text.Length > 0) {
                 MessageBox.Show("Change is not accepted! Input is not an Integer.", "Invalid input");
             }                   
