@@ -11,9 +11,9 @@ namespace DordaTro.JalneVio
             get { return val; }
             set { val = value; }
         }
-        public IOHandle(int a)
+        public IOHandle(int value)
         {
-            val = a;
+            val = value;
         }
         /// <summary>
         /// Parameterless form starts the handle at zero.

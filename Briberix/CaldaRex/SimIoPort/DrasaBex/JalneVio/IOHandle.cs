@@ -15,9 +15,9 @@ namespace DrasaBex.JalneVio
             set { val = value; }
         }
 
-        public IOHandle(int a)
+        public IOHandle(int value)
         {
-            val = a;
+            val = value;
         }
 
         //Default Constructor
